@@ -1,0 +1,8 @@
+namespace FarStat.Business
+{
+    public enum CrosstabEnum
+    {
+        McNemar,
+        ChiSquer
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace FarStat.Business
+{
+    class Normal
+    {
+        public Normal()
+        {
+
+        }
+    }
+}

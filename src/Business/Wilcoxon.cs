@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+
+namespace FarStat.Business
+{
+   class Wilcoxon
+    {
+       private List<string> firstPaire = new List<string>();
+        private List<string> secpaire = new List<string>();
+        public Wilcoxon(List<string> firstRow , List<string>secRow)
+        {
+            firstPaire = firstRow;
+            secpaire = secRow;
+        }
+
+        public List<double> differnte()
+        {
+            List<double> diff = new List<double>();
+            int size = 0;
+            if (firstPaire.Count < secpaire.Count)
+            {
+                size = firstPaire.Count;
+            }
+            else
+            {
+                size = secpaire.Count;
+            }
+            for (int i = 0; i < size; i++)
+            {
+                diff.Add((Convert.ToDouble(firstPaire[i]) - Convert.ToDouble(secpaire[i])));
+            }
+            return diff;
+        }
+
+        public List<int> wilcoxon_test_indexing()
+        {
+            List<double> difference = differnte();
+            List<int> ranks = new List<int>();
+            List<double> differenceWhitValue = new List<double>();
+            double rowIndex = 0;
+            int kinsChirCounter = 0;
+            int averagitingNum = 0;
+            List<double> arrang = arrangment(difference);
+            for (int i = 0; i < difference.Count; i++)
+            {
+                ranks.Add(i + 1);
+            }
+            var groups = arrang.GroupBy(i => i);
+            List<double> kinCh = new List<double>();
+            foreach (var ki in groups)
+            {
+                if (ki.Count() > 1)
+                {
+                    kinCh.Add(ki.Key);
+                }
+            }
+            for (int a = 0; a < arrang.Count; a++)
+            {
+                if (a >= rowIndex)
+                {
+                    double summA = 0.0;
+                    for (int b = 0; b < kinCh.Count; b++)
+                    {
+
+                        double arang = arrang[a];
+                        double combinedKinCh = kinCh[b];
+                        if (arang == combinedKinCh)
+                        {
+
+                            foreach (var kC in groups)
+                            {
+                                if (kC.Key == arang)
+                                {
+                                    rowIndex = kC.Count();
+                                    kinsChirCounter = a;
+                                }
+                            }
+
+                            for (int c = 0; c < rowIndex; c++)
+                            {
+                                summA = summA + (kinsChirCounter + (c + 1));
+                            }
+                            averagitingNum = (int)(summA / rowIndex);
+                            for (int d = 0; d < rowIndex; d++)
+                            {
+                                ranks[kinsChirCounter + d] = averagitingNum;
+                            }
+
+                            break;
+                        }
+
+                    }
+                    rowIndex = a + rowIndex;
+                }
+
+            }
+            List<double> negitive = ranking(difference);
+            for (int n = 0; n < arrang.Count; n++)
+            {
+                differenceWhitValue.Add(arrang[n]);
+            }
+            for (int v = 0; v < negitive.Count; v++)
+            {
+
+                for (int l = 0; l < differenceWhitValue.Count; l++)
+                {
+                    var diV = differenceWhitValue[l];
+                    var negNeg = negitive[v];
+
+                    if (Math.Abs(negNeg) == diV)
+                    {
+
+                        var conter = l;
+                        differenceWhitValue[conter] = differenceWhitValue[conter] * -1;
+                        ranks[conter] = ranks[conter] * -1;
+                        break;
+                    }
+                }
+
+            }
+
+            return ranks;
+
+        }
+
+        private List<double> ranking(List<double> difference)
+        {
+            List<double> negRank = new List<double>();
+            for (int i = 0; i < difference.Count; i++)
+            {
+                if (difference[i] < 0)
+                {
+                    negRank.Add(difference[i]);
+                }
+            }
+            return negRank;
+
+        }
+
+          private List<double> arrangment(List<double> difference)
+        {
+
+          
+             List<double> arrang = new List<double>();
+            for (int i = 0; i < difference.Count; i++)
+            {
+                arrang.Add(Math.Abs(difference[i]));
+            }
+            arrang.Sort();
+          return arrang;
+        }
+
+        public List<double> negative_rank()
+        {
+            List<int> uWilcox = wilcoxon_test_indexing();
+
+            List<string> numRank = new List<string>();
+            List<double> allResult = new List<double>();
+            for (int i = 0; i < uWilcox.Count(); i++)
+            {
+                if (uWilcox[i] < 0)
+                {
+                    numRank.Add(uWilcox[i] + "");
+                }
+            }
+            int count = numRank.Count;
+            ArithMean meanN = new ArithMean();
+            var meanVal = meanN.Calculat_mean(numRank);
+            double sumPos = 0.0;
+            for (int c = 0; c < numRank.Count; c++)
+            {
+                if (numRank[c] != null && (!numRank[c].Trim().Equals("")))
+                {
+                    sumPos = sumPos + (Convert.ToDouble(numRank[c]));
+                }
+            }
+            allResult.Add(count);
+            allResult.Add(Math.Abs(meanVal));
+            allResult.Add(Math.Abs(sumPos));
+            return allResult;
+        }
+
+        public List<double> positive_rank()
+        {
+            List<int> uWilcox = wilcoxon_test_indexing();
+
+            List<string> numRank = new List<string>();
+            List<double> allResult = new List<double>();
+            for (int i = 0; i < uWilcox.Count(); i++)
+            {
+                if (uWilcox[i] > 0)
+                {
+                    numRank.Add(uWilcox[i] + "");
+                }
+            }
+            int count = numRank.Count;
+            ArithMean meanN = new ArithMean();
+            var meanVal = meanN.Calculat_mean(numRank);
+            double sumPos = 0.0;
+            for (int c = 0; c < numRank.Count; c++)
+            {
+                if (numRank[c] != null && (!numRank[c].Trim().Equals("")))
+                {
+                    sumPos = sumPos + (Convert.ToDouble(numRank[c]));
+                }
+            }
+            allResult.Add(count);
+            allResult.Add(Math.Abs(meanVal));
+            allResult.Add(Math.Abs(sumPos));
+            return allResult;
+        }
+
+        public int ties()
+        {
+            int tiesZero = 0;
+            List<double> diffFirstSec = new List<double>();
+            for (int i = 0; i < firstPaire.Count; i++)
+            {
+                diffFirstSec.Add(Convert.ToDouble(firstPaire[i])
+                                                       - Convert.ToDouble(secpaire[i]));
+
+            }
+            for (int j = 0; j < diffFirstSec.Count; j++)
+            {
+                if (diffFirstSec[j] == 0)
+                {
+                    tiesZero++;
+                }
+            }
+            return tiesZero;
+        }
+        public int total_number()
+        {
+            List<string> toAccess = firstPaire;
+            #region takeOutZeros
+
+            List<string> tempNums = new List<string>();
+            if (firstPaire.Count > secpaire.Count)
+            {
+                toAccess = secpaire;
+            }
+            for (var i = 0; i < toAccess.Count; i++)
+            {
+                if (!toAccess[i].Trim().Equals("0"))
+                {
+                    tempNums.Add(toAccess[i]);
+                }
+            }
+
+            #endregion
+            return tempNums.Count;
+        }
+
+        /// <summary>
+        /// get z value for asymp value   
+        /// </summary>
+        /// <returns></returns>
+        public List<double> z_value()
+        {
+            List<int> distinct = distinct_val();
+            double powerSumOverAll = 0.0;
+            double minSumRank = 0.0;
+            List<double> positiveRank = positive_rank();
+            List<double> negativeRank = negative_rank();
+            List<double> values = new List<double>();
+            if (positiveRank[0] > negativeRank[0])
+            {
+                minSumRank = negativeRank[2];
+                values.Add(0);
+            }
+            else
+            {
+                minSumRank = positiveRank[2];
+                values.Add(1);
+            }
+            for (int i = 0; i < distinct.Count; i++)
+            {
+                powerSumOverAll += ((Math.Pow(distinct[i], 3)) - distinct[i]);
+            }
+            var len = total_number();
+            double expectedValue = ((len) * (len + 1.0)) / 4.0;
+            double voriance = ((((double)len * (double)(len + 1) * (2 * len + 1) / 24.0)) - (powerSumOverAll / 48.0));
+            double eVal = Math.Sqrt(voriance);
+            double z_value = ((minSumRank - expectedValue) / eVal);
+            values.Add(z_value);
+            return values;
+        }
+
+        /// <summary>
+        /// get dupelicatve values for z valuecalculation
+        /// </summary>
+        /// <returns></returns>
+        public List<int> distinct_val()
+        {
+
+            List<double> diff = differnte();
+            List<double> arrang = arrangment(diff);
+            var groups = arrang.GroupBy(i => i);
+            List<int> listMaxVal = new List<int>();
+            List<int> listAXTIC = new List<int>();
+            foreach (var ki in groups)
+            {
+                if (ki != null)
+                {
+                    if (!(ki.Key.ToString()).Trim().Equals(""))
+                    {
+                        listMaxVal.Add(ki.Count());
+                    }
+                }
+            }
+
+            for (int i = 0; i < listMaxVal.Count; i++)
+            {
+                if (listMaxVal[i] > 1)
+                {
+                    listAXTIC.Add(listMaxVal[i]);
+                }
+            }
+            return listAXTIC;
+        }
+        /// <summary>
+        /// index outs asymbsig value
+        /// </summary>
+        /// <returns></returns>
+        public double asymp_sig()
+        {
+            List<double> diff = differnte();
+            List<double> zValue = z_value();
+            List<string> difStr = new List<string>();
+            double secondZVal = zValue[1];
+
+            #region getMeanStandDevation
+
+            ArithMean meanCalc = new ArithMean();
+            StdDeviation StandDevCalc = new StdDeviation();
+
+
+            for (int m = 0; m < 0; m++)
+            {
+                difStr.Add(Convert.ToString(diff[m]));
+            }
+
+
+            double meanVal = meanCalc.Calculat_mean(difStr);
+            double variance = StandDevCalc.Variance(difStr, meanVal);
+            double standard = StandDevCalc.StdDev(difStr, meanVal);
+
+            #endregion
+
+            ZScore zScoreObj = new ZScore();
+
+            double indexZVal = 1 - (2 * zScoreObj.z_score_value(secondZVal));
+            return indexZVal;
+        }
+    }
+}

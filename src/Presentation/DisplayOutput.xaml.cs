@@ -1,0 +1,14 @@
+namespace FarStat.Presentation
+{
+    using System.Windows;
+
+    public partial class DisplayOutput : Window
+    {
+
+        public DisplayOutput(string output)
+        {
+            this.InitializeComponent();
+            br.NavigateToString(output);
+        }
+    }
+}
