@@ -1,0 +1,129 @@
+/*
+ * Stand-in for the DevExpress WPF spreadsheet control, a commercial library that is not served.
+ * Not a rebuild: the active worksheet's cells shown on a stock WPF DataGrid. A value a person
+ * types sets the cell and raises CellValueChanged; Import, Clear and LoadDocument redraw the grid
+ * and raise none. Each column header is a HeaderItem carrying the column's letter.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using DevExpress.Spreadsheet;
+using DevExpress.Xpf.Spreadsheet.Internal;
+using DevExpress.XtraSpreadsheet;
+
+namespace DevExpress.Xpf.Spreadsheet
+{
+    public class SpreadsheetControl : UserControl
+    {
+        private readonly DataGrid grid = new DataGrid
+        {
+            AutoGenerateColumns = false,
+            CanUserAddRows = false,
+            CanUserDeleteRows = false,
+            CanUserSortColumns = false,
+            CanUserReorderColumns = false,
+            SelectionUnit = DataGridSelectionUnit.Cell,
+        };
+
+        public SpreadsheetControl()
+        {
+            Content = grid;
+            grid.LoadingRow += (s, e) => e.Row.Header = e.Row.GetIndex() + 1;
+            grid.SelectedCellsChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
+            ActiveWorksheet.Changed += (s, e) => Redraw();
+            Redraw();
+        }
+
+        public Worksheet ActiveWorksheet { get; } = new Worksheet();
+
+        public event EventHandler DocumentLoaded;
+        public event EventHandler SelectionChanged;
+        public event EventHandler<SpreadsheetCellEventArgs> CellValueChanged;
+
+        public void LoadDocument(Stream stream, DocumentFormat format)
+        {
+            ActiveWorksheet.LoadDocument(stream, format);
+            DocumentLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Shows the used range with room to type beyond it.</summary>
+        private void Redraw()
+        {
+            var used = ActiveWorksheet.GetUsedRange();
+            for (int c = grid.Columns.Count; c < Math.Max(26, used.ColumnCount + 5); c++)
+                grid.Columns.Add(new DataGridTextColumn { Header = new HeaderItem { Caption = ColumnCaption(c) }, Binding = new Binding("[" + c + "]") });
+            grid.ItemsSource = Enumerable.Range(0, Math.Max(100, used.RowCount + 50)).Select(r => new SheetRow(this, r)).ToList();
+        }
+
+        private static string ColumnCaption(int column)
+        {
+            return (column < 26 ? "" : ColumnCaption(column / 26 - 1)) + (char)('A' + column % 26);
+        }
+
+        private void OnCellTyped(int row, int column, string text)
+        {
+            ActiveWorksheet.SetText(row, column, text);
+            CellValueChanged?.Invoke(this, new SpreadsheetCellEventArgs(row, column, ActiveWorksheet.Cells[row, column].Value));
+        }
+
+        private sealed class SheetRow
+        {
+            private readonly SpreadsheetControl owner;
+            private readonly int row;
+
+            public SheetRow(SpreadsheetControl owner, int row) { this.owner = owner; this.row = row; }
+
+            public string this[int column]
+            {
+                get { return owner.ActiveWorksheet.Cells[row, column].Value.ToString(); }
+                set { if ((value ?? "") != this[column]) owner.OnCellTyped(row, column, value); }
+            }
+        }
+    }
+}
+
+namespace DevExpress.Xpf.Spreadsheet.Internal
+{
+    /// <summary>A column header: shows its Content, which is its letter Caption unless a style sets another.</summary>
+    public class HeaderItem : ContentControl
+    {
+        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
+            nameof(Caption), typeof(string), typeof(HeaderItem), new PropertyMetadata((d, e) => d.CoerceValue(ContentProperty)));
+
+        static HeaderItem()
+        {
+            ContentProperty.OverrideMetadata(typeof(HeaderItem), new FrameworkPropertyMetadata(null, null, (d, value) => value ?? ((HeaderItem)d).Caption));
+        }
+
+        public string Caption
+        {
+            get { return (string)GetValue(CaptionProperty); }
+            set { SetValue(CaptionProperty, value); }
+        }
+    }
+}
+
+namespace DevExpress.XtraSpreadsheet
+{
+    public class SpreadsheetCellEventArgs : EventArgs
+    {
+        public SpreadsheetCellEventArgs(int rowIndex, int columnIndex, CellValue value)
+        {
+            RowIndex = rowIndex;
+            ColumnIndex = columnIndex;
+            Value = value;
+        }
+
+        public int RowIndex { get; }
+        public int ColumnIndex { get; }
+        public CellValue Value { get; }
+    }
+
+    public class CustomDrawColumnHeaderEventArgs : EventArgs
+    {
+        public bool Handled { get; set; }
+    }
+}
