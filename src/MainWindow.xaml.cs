@@ -1,7 +1,6 @@
 using DevExpress.Spreadsheet;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.LookUp;
 using DevExpress.Xpf.Editors.Settings;
 using FarStat.Business;
 using FarStat.Presentation;
@@ -18,7 +17,6 @@ using System.Windows.Input;
 using static FarStat.Types;
 using Microsoft.Win32;
 using SpssLib.SpssDataset;
-using DevExpress.Utils.Commands;
 using System.Collections.ObjectModel;
 
 namespace FarStat

@@ -1,4 +1,4 @@
-using Output;
+using static FarStat.Business.Output;
 using System;
 using System.Collections.Generic;
 using System.Linq;

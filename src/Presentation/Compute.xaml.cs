@@ -12,7 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Collections.ObjectModel;
 using DevExpress.Spreadsheet;
-using FarStat.Collections;
 using FarStat.Business;
 
 

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FarStat.Business;
-using FarStat.Business.Output;
+using static FarStat.Business.Output;
 
 #endregion
 
