@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using FarStat.Business;
+using Xunit;
+
+namespace FarStat.Tests
+{
+    public class ComputeTests
+    {
+        [Fact]
+        public void Compute_evaluates_the_expression_over_the_columns_and_adds_the_new_variable()
+        {
+            Data.Load(("a", new[] { "1", "2", "3" }), ("b", new[] { "4", "5", "6" }));
+            // As Compute's buttons build it: a name and a space, operators padded with spaces.
+            string text = "a  + b  * 2\r\n";
+            var computes = new Computes();
+
+            Assert.True(computes.validation(text) && computes.validFormat(text.Trim()) && computes.CheckPranteses(text) && computes.checkvariables(text.Trim()));
+            List<decimal> result = computes.calculation(text);
+            AccessToData.addNewColumnToDataview("c", result);
+
+            Assert.Equal(new List<decimal> { 9, 12, 15 }, result);
+            Assert.Equal(new List<string> { "9", "12", "15" }, AccessToData.GetDataColByName("c"));
+        }
+    }
+}
