@@ -114,7 +114,7 @@ namespace FarStat
                 valueStr = "";
                 foreach (KeyValuePair<double, string> dictionaryRowObj in col.ValueLabels)
                 {
-                    valueStr = "{" + dictionaryRowObj.Key + "," + dictionaryRowObj.Value + "}";
+                    valueStr += "{" + dictionaryRowObj.Key + "," + dictionaryRowObj.Value + "}";
                     valuesDictionary.Add(dictionaryRowObj.Key, dictionaryRowObj.Value);
                 }
                 vv.Value = valueStr;

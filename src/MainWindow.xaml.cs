@@ -88,13 +88,15 @@ namespace FarStat
 
         private void WriteToSpss(DataTable dataView, ObservableCollection<VariableView> variableView , string path)
         {
-            
+            new Convertor().SaveDataTableAsSpssFile(path, dataView, variableView);
         }
 
         private void sprDataView_DocumentLoaded(object sender, EventArgs e)
         {
-
-
+            // The loaded sheet becomes the data: its first row holds the variable names.
+            DataTable dataTable = new Convertor().LoadSheetColumnsIntoDataTable(GetData());
+            sprDataView.ActiveWorksheet.Clear(sprDataView.ActiveWorksheet.GetUsedRange());
+            LoadData(dataTable);
         }
 
 
@@ -517,6 +519,7 @@ namespace FarStat
                     }
                     if (countOfFixedName <= 1)
                     {
+                        AccessToData.updateDataViewColName(e.OldValue.ToString(), e.Value.ToString());
                         HeaderItemViewModel data = this.DataContext as HeaderItemViewModel;
                         data.Captions.RaiseListChangedEvents = false;
                         data.Captions.Clear();
@@ -543,7 +546,7 @@ namespace FarStat
                 }
                 else
                 {
-                    AccessToData.UpdateNameOfVariableSView(e.Value.ToString(),e.OldValue.ToString(), "Name");
+                    AccessToData.UpdateNameOfVariableSView(e.OldValue.ToString(), e.Value.ToString(), "Name");
                     GrdVarView.ItemsSource = null;
                     GrdVarView.ItemsSource = AccessToData.GetVariableSView();
                     var collection = AccessToData.GetVariableSView();
@@ -569,7 +572,7 @@ namespace FarStat
 
 
             }
-            if (e.Column == GrdVarView.Columns["Lable"])
+            if (e.Column == GrdVarView.Columns["Label"])
             {
 
                 var row = e.Row as VariableView;
