@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using FarStat;
 
 namespace FarStat.Tests
@@ -18,6 +19,15 @@ namespace FarStat.Tests
             AccessToData.ResetVariables();
             AccessToData.SetVariabeSView(columns.Select(c => c.Name).ToList());
             return table;
+        }
+
+        /// <summary>Each table row of the HTML as its cells' text joined by "|"; a line break is a space.</summary>
+        public static List<string> Rows(string html)
+        {
+            return Regex.Matches(html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline)
+                .Select(row => string.Join("|", Regex.Matches(row.Groups[1].Value, "<t[dh][^>]*>(.*?)</t[dh]>", RegexOptions.Singleline)
+                    .Select(cell => Regex.Replace(Regex.Replace(cell.Groups[1].Value, "<[^>]+>|&nbsp", " "), @"\s+", " ").Trim())))
+                .ToList();
         }
     }
 }

@@ -4,6 +4,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+internal static class Culture
+{
+    // Numbers are read and written in the current culture, as on the user's machine: fix it.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Invariant() { System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture; }
+}
+
 namespace System.Windows
 {
     public static class MessageBox

@@ -29,7 +29,9 @@ namespace FarStat.Business
         /// <param name="name">選取變數名稱</param>
         public K_STest(String name)
         {
-            data = AccessToData.GetDataColByName(name);
+            // Fn(X) and F0(X) are taken over the values in ascending order; blank values stay
+            // first and are skipped there.
+            data = AccessToData.GetDataColByName(name).OrderBy(value => value.Trim().Equals("") ? double.MinValue : Convert.ToDouble(value)).ToList();
         }
 
         /// <summary>

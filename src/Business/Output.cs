@@ -80,7 +80,7 @@ namespace FarStat.Business
                 var totalCount = 0;
                 foreach (var item in Data)
                 {
-                    if (Convert.ToString(item) != "" || Convert.ToString(item) != null)
+                    if (Convert.ToString(item) != "" && Convert.ToString(item) != null)
                         totalCount++;
                 }
                 var aMean = new ArithMean();
@@ -202,7 +202,7 @@ namespace FarStat.Business
                 var totalCount = 0;
                 foreach (var item in Data)
                 {
-                    if (Convert.ToString(item) != "" || Convert.ToString(item) != null)
+                    if (Convert.ToString(item) != "" && Convert.ToString(item) != null)
                         totalCount++;
                 }
                 var aMean = new ArithMean();

@@ -22,7 +22,7 @@ namespace FarStat.Business
 
             foreach (var Data in DataList)
             {
-                if (Convert.ToString(Data) != ".")
+                if (Convert.ToString(Data) != "." && Convert.ToString(Data) != "")
                 {
                     tempValue = Convert.ToString(Data);
                     powerOfDataList = Convert.ToDouble(tempValue);
@@ -44,7 +44,7 @@ namespace FarStat.Business
 
             foreach (var Data in DataList)
             {
-                if (Convert.ToString(Data) != ".")
+                if (Convert.ToString(Data) != "." && Convert.ToString(Data) != "")
                 {
                     tempValue = Convert.ToString(Data);
                     powerOfDataList = Convert.ToDouble(tempValue);

@@ -40,7 +40,7 @@ namespace FarStat.Business
 
             phi = a * b;
 
-            if (Math.Abs(mean) < Math.Abs(data))
+            if (mean < data)
                 phi = 1 - (a * b);
 
             return phi;

@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using FarStat.Business;
+using FarStat.Presentation;
+using Xunit;
+
+namespace FarStat.Tests
+{
+    /// <summary>
+    /// Each analysis as its dialog's OK button starts it, read from the HTML handed to the output
+    /// window. Expected figures were worked out with scipy; the output writes "/" for the decimal point.
+    /// </summary>
+    public class AnalysisTests
+    {
+        private static readonly string[] X = { "3", "1", "2", "2", "5", "3", "2" };
+
+        [Fact]
+        public void Frequencies_of_one_variable()
+        {
+            Data.Load(("x", X));
+
+            new Output(new List<string> { "x" }).WriteOutput(true, "", "");
+
+            List<string> rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("N|معتبر|7", rows);
+            Assert.Contains("|نامعتبر|0", rows);
+            Assert.Contains("1|1|14/29|14/29|14/29", rows);
+            Assert.Contains("2|3|42/86|42/86|57/14", rows);
+            Assert.Contains("3|2|28/57|28/57|85/71", rows);
+            Assert.Contains("5|1|14/29|14/29|100", rows);
+            Assert.Contains("|انحراف معیار &plusmn میانگین|1/27 &plusmn 2/57||", rows);
+        }
+
+        [Fact]
+        public void Frequencies_by_a_grouping_variable_with_a_mean_and_std_variable()
+        {
+            Data.Load(("x", X), ("g", new[] { "1", "2", "1", "2", "1", "2", "1" }), ("m", new[] { "10", "20", "30", "40", "50", "60", "70" }));
+
+            new Output(new List<string> { "x" }).WriteOutput(true, "g", "m");
+
+            List<string> rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("موارد|1|2", rows);
+            Assert.Contains("1|0|0|1|33/333", rows);
+            Assert.Contains("2|2|50|1|33/333", rows);
+            Assert.Contains("5|1|25|0|0", rows);
+            Assert.Contains("جمع|4|100|3|100", rows);
+            Assert.Contains("|انحراف معیار &plusmn میانگین|1/41 &plusmn 3|انحراف معیار &plusmn میانگین|1 &plusmn 2", rows);
+            Assert.Contains("انحراف معیار &plusmn میانگین مربوط به متغیر m|21/6 &plusmn 40", rows);
+        }
+
+        [Fact]
+        public void Crosstabs_with_McNemar_chosen()
+        {
+            Data.Load(("a", new[] { "1", "1", "2", "2", "1", "2", "1" }), ("b", new[] { "1", "2", "2", "1", "2", "2", "2" }));
+
+            new Output(new List<string> { "b" }, new List<string> { "a" }).WriteCrosstab(new List<string> { "McNemar" });
+
+            List<string> rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("1|1|50|3|60|4|100", rows);
+            Assert.Contains("2|1|50|2|40|3|100", rows);
+            Assert.Contains("تست مک نمار||0.625", rows);
+            Assert.Contains("تعداد موارد معتبر|7|", rows);
+        }
+
+        [Fact]
+        public void McNemar_gives_no_value_for_a_table_that_is_not_2_by_2()
+        {
+            Data.Load(("a", new[] { "1", "2", "3", "1" }), ("b", new[] { "1", "2", "2", "1" }));
+
+            new Output(new List<string> { "b" }, new List<string> { "a" }).WriteCrosstab(new List<string> { "McNemar" });
+
+            Assert.Contains("تست مک نمار||", Data.Rows(DisplayOutput.Html));
+        }
+
+        [Fact]
+        public void One_sample_t_test()
+        {
+            Data.Load(("p", new[] { "10", "12", "9", "15", "20", "8", "11" }));
+
+            new Output(new List<string> { "p" }).WriteOneSampleTTestOutPut(10);
+
+            List<string> rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("p|7|12/143|4/14|1/565", rows);
+            Assert.Contains("p|1/369|6|0/22|2/143|----|-----", rows);
+        }
+
+        [Fact]
+        public void One_sample_t_test_leaves_a_blank_value_out_of_t_and_df()
+        {
+            Data.Load(("p", new[] { "10", "12", "9", "15", "20", "8", "" }));
+
+            new Output(new List<string> { "p" }).WriteOneSampleTTestOutPut(10);
+
+            Assert.Contains("p|1/27|5|0/26|2/333|----|-----", Data.Rows(DisplayOutput.Html));
+        }
+
+        [Fact]
+        public void One_sample_Kolmogorov_Smirnov_test_on_unsorted_values_on_both_sides_of_zero()
+        {
+            Data.Load(("d", new[] { "-2", "0", "-3", "3", "8", "-4", "-1" }));
+
+            new Output(new List<string> { "d" }).WriteOneSampleK_S();
+
+            List<string> rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("تعداد|7", rows);
+            Assert.Contains("پارامترهای نرمال|میانگین انحراف معیار|0/143 4/14", rows);
+            Assert.Contains("بیشترین تفاوت|مطلق مثبت منفی|0/228 0/228 0/159", rows);
+            Assert.Contains("Z کولموگروف اسمینوروف|0/603", rows);
+            Assert.Contains("Asymp. Sig. 2 tailed|0/86", rows);
+        }
+
+        [Fact]
+        public void Wilcoxon_test_of_two_pairs()
+        {
+            Data.Load(("p", new[] { "10", "12", "9", "15", "20", "8", "11" }), ("q", new[] { "12.5", "11", "14", "18", "27", "9.5", "17" }),
+                      ("x", X), ("m", new[] { "10", "20", "30", "40", "50", "60", "70" }));
+
+            new Output().WriteWilcoxonTest(new List<string> { "p", "x" }, new List<string> { "q", "m" });
+
+            List<string> rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("q - p ردیف های منفی ردیف های مثبت تساوی ها مجموع|1 6 0 7|1 4/5|1 27", rows);
+            Assert.Contains("m - x ردیف های منفی ردیف های مثبت تساوی ها مجموع|0 7 0 7|0 4|0 28", rows);
+            Assert.Contains("Z|-2/197|-2/366", rows);
+            Assert.Contains("asymp.Sig. 2-tailed|0/028|0/018", rows);
+        }
+    }
+}
