@@ -21,5 +21,28 @@ namespace FarStat.Tests
             Assert.Equal(new List<decimal> { 9, 12, 15 }, result);
             Assert.Equal(new List<string> { "9", "12", "15" }, AccessToData.GetDataColByName("c"));
         }
+
+        [Fact]
+        public void Compute_checks_reject_bad_characters_operators_parentheses_and_names()
+        {
+            Data.Load(("a", new[] { "1" }), ("b", new[] { "2" }));
+            var computes = new Computes();
+
+            Assert.False(computes.validation("a  + b;"));
+            Assert.False(computes.validFormat("a  + * b"));
+            Assert.True(computes.validFormat("( - a  )"));
+            Assert.False(computes.CheckPranteses("( a  + b"));
+            Assert.False(computes.checkvariables("a  + zz"));
+            Assert.True(computes.checkvariables("a  + 2.5"));
+        }
+
+        [Fact]
+        public void Compute_follows_precedence_parentheses_and_negative_numbers()
+        {
+            Data.Load(("a", new[] { "1", "2" }), ("b", new[] { "4", "6" }));
+
+            Assert.Equal(new List<decimal> { -10, -16 }, new Computes().calculation("( a  + b  ) * - 2"));
+            Assert.Equal(new List<decimal> { 2, 4 }, new Computes().calculation("a  + b  / 2 - 1"));
+        }
     }
 }
