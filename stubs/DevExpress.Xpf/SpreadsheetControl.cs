@@ -33,9 +33,17 @@ namespace DevExpress.Xpf.Spreadsheet
             Content = grid;
             grid.LoadingRow += (s, e) => e.Row.Header = e.Row.GetIndex() + 1;
             grid.SelectedCellsChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
-            ActiveWorksheet.Changed += (s, e) => Redraw();
+            // Many imports in a row (one a case when a file loads) redraw once.
+            ActiveWorksheet.Changed += (s, e) =>
+            {
+                if (redrawPending) return;
+                redrawPending = true;
+                Dispatcher.BeginInvoke(new Action(Redraw));
+            };
             Redraw();
         }
+
+        private bool redrawPending;
 
         public Worksheet ActiveWorksheet { get; } = new Worksheet();
 
@@ -52,6 +60,7 @@ namespace DevExpress.Xpf.Spreadsheet
         /// <summary>Shows the used range with room to type beyond it.</summary>
         private void Redraw()
         {
+            redrawPending = false;
             var used = ActiveWorksheet.GetUsedRange();
             for (int c = grid.Columns.Count; c < Math.Max(26, used.ColumnCount + 5); c++)
                 grid.Columns.Add(new DataGridTextColumn { Header = new HeaderItem { Caption = ColumnCaption(c) }, Binding = new Binding("[" + c + "]") });
