@@ -163,10 +163,10 @@ namespace DevExpress.Xpf.Grid
 
         public void SetCellValue(int rowHandle, GridColumn column, object value)
         {
+            grid.CommitEdit(DataGridEditingUnit.Row, true);
             object row = grid.Items[rowHandle];
             PropertyInfo property = row.GetType().GetProperty(column.FieldName);
             property.SetValue(row, value == null ? null : Convert.ChangeType(value, property.PropertyType));
-            grid.CommitEdit(DataGridEditingUnit.Row, true);
             grid.Items.Refresh();
         }
 
