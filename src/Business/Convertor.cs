@@ -133,9 +133,10 @@ namespace FarStat.Business
             foreach (VariableView view in variableView)
             {
                 List<string> values = new List<string>();
+                bool hasData = dataTable.Columns.Contains(view.Name);
                 foreach (DataRow row in dataTable.Rows)
                 {
-                    values.Add(dataTable.Columns.Contains(view.Name) ? Convert.ToString(row[view.Name]) : "");
+                    values.Add(hasData ? Convert.ToString(row[view.Name]) : "");
                 }
                 double number;
                 bool isNumeric = String.Equals(view.Type, "Numeric", StringComparison.OrdinalIgnoreCase)
