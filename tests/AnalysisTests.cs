@@ -28,6 +28,14 @@ namespace FarStat.Tests
             Assert.Contains("3|2|28/57|28/57|85/71", rows);
             Assert.Contains("5|1|14/29|14/29|100", rows);
             Assert.Contains("|انحراف معیار &plusmn میانگین|1/27 &plusmn 2/57||", rows);
+
+            // A blank (system-missing) case is missing, as "." is.
+            Data.Load(("x", new[] { "5", "7", "", "6", "8", "5", "9", "6", "", "7", "4", "6" }));
+            new Output(new List<string> { "x" }).WriteOutput(true, "", "");
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("N|معتبر|10", rows);
+            Assert.Contains("|نامعتبر|2", rows);
+            Assert.Contains("6|3|25|30|60", rows);
         }
 
         [Fact]
@@ -59,6 +67,13 @@ namespace FarStat.Tests
             Assert.Contains("2|1|50|2|40|3|100", rows);
             Assert.Contains("تست مک نمار||0.625", rows);
             Assert.Contains("تعداد موارد معتبر|7|", rows);
+
+            // Two cases in each discordant cell: the two-sided exact p is capped at 1.
+            Data.Load(("a", new[] { "1", "1", "2", "2", "1", "2" }), ("b", new[] { "2", "2", "1", "1", "1", "2" }));
+            new Output(new List<string> { "b" }, new List<string> { "a" }).WriteCrosstab(new List<string> { "McNemar" });
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("|مقدار|Exact Sig(2 sided)", rows);
+            Assert.Contains("تست مک نمار||1", rows);
         }
 
         [Fact]
@@ -94,7 +109,7 @@ namespace FarStat.Tests
         }
 
         [Fact]
-        public void One_sample_Kolmogorov_Smirnov_test_on_unsorted_values_on_both_sides_of_zero()
+        public void One_sample_Kolmogorov_Smirnov_test_on_unsorted_tied_and_blank_values()
         {
             Data.Load(("d", new[] { "-2", "0", "-3", "3", "8", "-4", "-1" }));
 
@@ -106,10 +121,23 @@ namespace FarStat.Tests
             Assert.Contains("بیشترین تفاوت|مطلق مثبت منفی|0/228 0/228 0/159", rows);
             Assert.Contains("Z کولموگروف اسمینوروف|0/603", rows);
             Assert.Contains("Asymp. Sig. 2 tailed|0/86", rows);
+
+            // Tied values (t), and blank cases (b) that count in neither N nor Fn.
+            Data.Load(("t", new[] { "3", "4", "2", "3", "5", "4", "3", "1", "4", "3", "2", "4" }),
+                      ("b", new[] { "5", "7", "", "6", "5", "8", "6", "7", "4", "", "6", "9" }));
+            new Output(new List<string> { "t", "b" }).WriteOneSampleK_S();
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("بیشترین تفاوت|مطلق مثبت منفی|0/191 0/144 0/191", rows);
+            Assert.Contains("Z کولموگروف اسمینوروف|0/66", rows);
+            Assert.Contains("Asymp. Sig. 2 tailed|0/776", rows);
+            Assert.Contains("تعداد|10", rows);
+            Assert.Contains("بیشترین تفاوت|مطلق مثبت منفی|0/18 0/18 0/12", rows);
+            Assert.Contains("Z کولموگروف اسمینوروف|0/568", rows);
+            Assert.Contains("Asymp. Sig. 2 tailed|0/904", rows);
         }
 
         [Fact]
-        public void Wilcoxon_test_of_two_pairs()
+        public void Wilcoxon_test_of_pairs_with_tied_and_zero_differences()
         {
             Data.Load(("p", new[] { "10", "12", "9", "15", "20", "8", "11" }), ("q", new[] { "12.5", "11", "14", "18", "27", "9.5", "17" }),
                       ("x", X), ("m", new[] { "10", "20", "30", "40", "50", "60", "70" }));
@@ -121,6 +149,19 @@ namespace FarStat.Tests
             Assert.Contains("m - x ردیف های منفی ردیف های مثبت تساوی ها مجموع|0 7 0 7|0 4|0 28", rows);
             Assert.Contains("Z|-2/197|-2/366", rows);
             Assert.Contains("asymp.Sig. 2-tailed|0/028|0/018", rows);
+
+            // Tied differences keep their average rank; zero differences are ties, not ranks.
+            Data.Load(("pre", new[] { "10", "12", "8", "15", "11", "14", "9", "13", "7", "16" }),
+                      ("post", new[] { "14", "13.5", "11", "16.2", "17.5", "12.5", "15.8", "19", "9.5", "22" }),
+                      ("score", new[] { "12.5", "15", "9.25", "20", "17", "11", "14", "13", "18.5", "16" }),
+                      ("u", new[] { "1", "2", "3", "4", "5", "0", "0", "0", "0", "0" }), ("v", new[] { "0", "0", "0", "0", "0", "5", "0", "0", "0", "0" }));
+            new Output().WriteWilcoxonTest(new List<string> { "pre", "score", "u" }, new List<string> { "post", "pre", "v" });
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("post - pre ردیف های منفی ردیف های مثبت تساوی ها مجموع|1 9 0 10|2/5 5/833|2/5 52/5", rows);
+            Assert.Contains("pre - score ردیف های منفی ردیف های مثبت تساوی ها مجموع|7 1 2 10|4/643 3/5|32/5 3/5", rows);
+            Assert.Contains("v - u ردیف های منفی ردیف های مثبت تساوی ها مجموع|5 1 4 10|3/1 5/5|15/5 5/5", rows);
+            Assert.Contains("Z|-2/552|2/035|1/051", rows);
+            Assert.Contains("asymp.Sig. 2-tailed|0/011|0/042|0/293", rows);
         }
     }
 }

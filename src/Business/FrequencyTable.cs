@@ -118,7 +118,7 @@ namespace FarStat.Business
                 foreach (String data in variable)
                 {
                     count++;
-                    if (Convert.ToString(data) == ".")
+                    if (Convert.ToString(data) == "." || Convert.ToString(data) == "")
                     {
                         MissingCount = MissingCount + 1;
                         continue;

@@ -53,11 +53,12 @@ namespace FarStat.Business
 
                 List<double> f_0_value = new List<double>();
 
-                for (int i = 0; i < data.Count; i++)
+                // F0(X) at each distinct value, as Fn(X) is taken.
+                foreach (string value in data.Distinct())
                 {
-                    if (data[i] != null && data[i].Trim().Equals("") == false)
+                    if (value != null && value.Trim().Equals("") == false)
                     {
-                        double zScore = z.Z_Score(mean, stdDev, Convert.ToDouble(data[i]));
+                        double zScore = z.Z_Score(mean, stdDev, Convert.ToDouble(value));
                         f_0_value.Add(zScore);
                     }
                 }
@@ -85,7 +86,7 @@ namespace FarStat.Business
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
                         cNt += Convert.ToDouble(temp.Count());
-                        double c0tLotisubi = ((cNt) / data.Count());
+                        double c0tLotisubi = ((cNt) / n());
                         c0tLoti.Add(c0tLotisubi);
                     }
                 }
@@ -106,8 +107,9 @@ namespace FarStat.Business
                 {
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
+                        // the share of the values below this one
+                        double c0tLotisubi = ((cNt) / n());
                         cNt += Convert.ToDouble(temp.Count());
-                        double c0tLotisubi = ((cNt - 1) / data.Count());
                         c0tLoti.Add(c0tLotisubi);
                     }
                 }
@@ -190,8 +192,7 @@ namespace FarStat.Business
         public double ks_z_value()
         {
             double D = d_absolute();
-            int n = data.Count;
-            double ks_z = D * Math.Sqrt(n);
+            double ks_z = D * Math.Sqrt(n());
             return ks_z;
         }
 
@@ -232,7 +233,7 @@ namespace FarStat.Business
 
         public int n()
         {
-            return data.Count;
+            return data.Count(value => value.Trim().Equals("") == false);
         }
 
         /// <summary>

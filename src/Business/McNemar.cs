@@ -122,7 +122,7 @@ namespace FarStat.Business
                     probabiliity += prob[N_cnt] * 1;
                 }
 
-                return Math.Round((2 * probabiliity), 3).ToString();
+                return Math.Round(Math.Min(1, 2 * probabiliity), 3).ToString();
             }
             return null;
         }

@@ -27,21 +27,23 @@ namespace FarStat.Business
             {
                 size = secpaire.Count;
             }
+            // Zero differences are left out of the ranks; ties() counts them.
             for (int i = 0; i < size; i++)
             {
-                diff.Add((Convert.ToDouble(firstPaire[i]) - Convert.ToDouble(secpaire[i])));
+                if (Convert.ToDouble(firstPaire[i]) != Convert.ToDouble(secpaire[i]))
+                    diff.Add((Convert.ToDouble(firstPaire[i]) - Convert.ToDouble(secpaire[i])));
             }
             return diff;
         }
 
-        public List<int> wilcoxon_test_indexing()
+        public List<double> wilcoxon_test_indexing()
         {
             List<double> difference = differnte();
-            List<int> ranks = new List<int>();
+            List<double> ranks = new List<double>();
             List<double> differenceWhitValue = new List<double>();
             double rowIndex = 0;
             int kinsChirCounter = 0;
-            int averagitingNum = 0;
+            double averagitingNum = 0;
             List<double> arrang = arrangment(difference);
             for (int i = 0; i < difference.Count; i++)
             {
@@ -61,6 +63,7 @@ namespace FarStat.Business
                 if (a >= rowIndex)
                 {
                     double summA = 0.0;
+                    rowIndex = 1;
                     for (int b = 0; b < kinCh.Count; b++)
                     {
 
@@ -82,7 +85,7 @@ namespace FarStat.Business
                             {
                                 summA = summA + (kinsChirCounter + (c + 1));
                             }
-                            averagitingNum = (int)(summA / rowIndex);
+                            averagitingNum = summA / rowIndex;
                             for (int d = 0; d < rowIndex; d++)
                             {
                                 ranks[kinsChirCounter + d] = averagitingNum;
@@ -154,7 +157,7 @@ namespace FarStat.Business
 
         public List<double> negative_rank()
         {
-            List<int> uWilcox = wilcoxon_test_indexing();
+            List<double> uWilcox = wilcoxon_test_indexing();
 
             List<string> numRank = new List<string>();
             List<double> allResult = new List<double>();
@@ -184,7 +187,7 @@ namespace FarStat.Business
 
         public List<double> positive_rank()
         {
-            List<int> uWilcox = wilcoxon_test_indexing();
+            List<double> uWilcox = wilcoxon_test_indexing();
 
             List<string> numRank = new List<string>();
             List<double> allResult = new List<double>();
@@ -233,24 +236,9 @@ namespace FarStat.Business
         }
         public int total_number()
         {
-            List<string> toAccess = firstPaire;
             #region takeOutZeros
-
-            List<string> tempNums = new List<string>();
-            if (firstPaire.Count > secpaire.Count)
-            {
-                toAccess = secpaire;
-            }
-            for (var i = 0; i < toAccess.Count; i++)
-            {
-                if (!toAccess[i].Trim().Equals("0"))
-                {
-                    tempNums.Add(toAccess[i]);
-                }
-            }
-
+            return differnte().Count;
             #endregion
-            return tempNums.Count;
         }
 
         /// <summary>

@@ -563,7 +563,7 @@ namespace FarStat.Presentation
         {
             string htmlMsg = "<br/>";
             htmlMsg +=@"<div dir=""rtl"" id=""selectableMC"" onclick=""selectText('selectableMC')""><table width='"+300+@"px' class=""TableStyle"">";
-            htmlMsg += "<tr><th></th><th>Exact Sig(2 sided)</th><th>مقدار</th></tr>";
+            htmlMsg += "<tr><th></th><th>مقدار</th><th>Exact Sig(2 sided)</th></tr>";
             htmlMsg += "<tr><td>تست مک نمار</td><td></td><td>" + towTailedSig + "</td></tr>";
             htmlMsg += "<tr><td>تعداد موارد معتبر</td><td>" + N +"</td><td></td></tr>";
             htmlMsg += "</table></div>";

@@ -125,8 +125,9 @@ namespace FarStat.Presentation
 
         private void ResetBtn_Click(object sender, RoutedEventArgs e)
         {
-            initiate();
             grdVariables.ItemsSource = null;
+            grdRows.Clear();
+            initiate();
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
