@@ -88,8 +88,8 @@ namespace FarStat
 
         public static void ResetData()
         {
-            DTDataView = null;
-            
+            DTDataView = new DataTable();
+
         }
         public static void ResetVariables()
         {
@@ -323,6 +323,10 @@ namespace FarStat
 
                 if ((rowIndex == DTDataView.Rows.Count - 1 || colIndex == DTDataView.Columns.Count - 1) && cellValue.ToString() == "")
                 {
+                    if (rowIndex < DTDataView.Rows.Count && colIndex < DTDataView.Columns.Count)
+                    {
+                        DTDataView.Rows[rowIndex][colIndex] = cellValue;
+                    }
                     // remove unused rows
                     if (range.RowCount < DTDataView.Rows.Count)
                     {
@@ -355,11 +359,12 @@ namespace FarStat
                     {
                         for (int j = DTDataView.Columns.Count; j <= colIndex; j++)
                         {
-                            DTDataView.Columns.Add(GenDefaultCaption(j+1));
-                            if (DTDataView.Columns.Count > 1)
+                            // a new column takes the name of the variable at its position
+                            if (j >= oVariableView.Count)
                             {
                                 AddVariableViewNewRow();
                             }
+                            DTDataView.Columns.Add(oVariableView[j].Name);
                         }
                     }
 

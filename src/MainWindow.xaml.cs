@@ -118,7 +118,6 @@ namespace FarStat
                 {
                     if ((FileStream = openFileDialog.OpenFile()) != null)
                     {
-                        this.Title = "FarStat-" + openFileDialog.SafeFileName.ToString().Split('.')[0];
                         using (FileStream)
                         {
                             var ss = Path.GetExtension(openFileDialog.FileName);
@@ -126,7 +125,7 @@ namespace FarStat
                             if (ss.ToLower() == ".sav")
                             {
                                 
-                                CleanSheet();
+                                if (!CleanSheet()) return;
                                 SpssReader SPSSFile = new SpssReader(FileStream);
                                 SetHeaders(SPSSFile.Variables);
                                 LoadVariables(SPSSFile);
@@ -138,18 +137,19 @@ namespace FarStat
 
                                 using (System.IO.FileStream input = new System.IO.FileStream(openFileDialog.FileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                                 {
-                                    CleanSheet();
+                                    if (!CleanSheet()) return;
                                     sprDataView.LoadDocument(input, DevExpress.Spreadsheet.DocumentFormat.OpenXml);
                                 }
 
                             }
                             else if(ss.ToLower()==".dbf")
                             {
-                                CleanSheet();
+                                if (!CleanSheet()) return;
                                 Convertor convertor = new Convertor();
                                 DataTable dt =convertor.LoadDbfFileIntoDataTable(Path.GetDirectoryName(openFileDialog.FileName), openFileDialog.SafeFileName.Replace(ss,""));
                                 LoadData(dt);
                             }
+                            this.Title = "FarStat-" + openFileDialog.SafeFileName.ToString().Split('.')[0];
                         }
                     }
                 }
@@ -160,7 +160,7 @@ namespace FarStat
             }
         }
 
-        private void CleanSheet()
+        private bool CleanSheet()
         {
             DataTable dataView = new DataTable();
             dataView = GetDataTable();
@@ -178,8 +178,12 @@ namespace FarStat
                     data.Captions.Clear();
                     GrdVarView.ItemsSource = AccessToData.GetVariableSView();
                 }
+                else
+                {
+                    return false;
+                }
             }
-
+            return true;
         }
         public void setColHeader()
         {
@@ -459,7 +463,7 @@ namespace FarStat
                 }
                 else
                 {
-                    (e.OriginalSource as TextBox).Text = oldName;
+                    (e.OriginalSource as TextBox).SetCurrentValue(TextBox.TextProperty, oldName);
                    
                 }
                 oldName = null;
@@ -768,6 +772,7 @@ namespace FarStat
                 VariableView v = new VariableView();
                 v.Name = variableView.Name;
                 v.Type = variableView.Type;
+                v.Value = variableView.Value;
                 v.Values = variableView.Values;
                 v.Width = variableView.Width;
                 v.Missing = variableView.Missing;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using DevExpress.Spreadsheet;
 using FarStat.Business;
@@ -28,6 +29,36 @@ namespace FarStat.Tests
 
             Assert.Equal(2, AccessToData.GetDataView().Rows.Count);
             Assert.Equal(new[] { "A" }, AccessToData.GetVariableSView().Select(v => v.Name));
+
+            // Clearing a's last value while b's stays stores it as empty.
+            Data.Load(("a", new[] { "1", "2", "3" }), ("b", new[] { "4", "5", "6" }));
+            sheet.Clear(sheet.GetUsedRange());
+            sheet.Import(new List<object> { "1", "2" }, 0, 0, true);
+            sheet.Import(new List<object> { "4", "5", "6" }, 0, 1, true);
+            AccessToData.UpdateDataView(0, 2, sheet.Cells[2, 0].Value, sheet.GetUsedRange());
+            Assert.Equal(new[] { "1", "2", "" }, AccessToData.GetDataColByName("a"));
+        }
+
+        [Fact]
+        public void Columns_made_by_typing_take_the_variables_names()
+        {
+            // As the program starts (an empty table, variable A) and after a cleared sheet.
+            AccessToData.ResetData();
+            AccessToData.ResetVariables();
+            AccessToData.GetVariableSView();
+            AccessToData.UpdateNameOfVariableSView("A", "age", "Name");
+            AccessToData.GetVariableViewNewRow();
+            var sheet = new Worksheet();
+            foreach (var (row, column, text) in new[] { (0, 0, "5"), (1, 0, "7"), (0, 1, "1"), (0, 2, "3") })
+            {
+                sheet.Import(new List<object> { text }, row, column, true);
+                AccessToData.UpdateDataView(column, row, sheet.Cells[row, column].Value, sheet.GetUsedRange());
+            }
+
+            Assert.Equal(new[] { "age", "B", "C" }, AccessToData.GetDataView().Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new[] { "age", "B", "C" }, AccessToData.GetVariableSView().Select(v => v.Name));
+            Assert.Equal(new[] { "5", "7" }, AccessToData.GetDataColByName("age"));
+            Assert.Equal(new[] { "3", "" }, AccessToData.GetDataColByName("C"));
         }
 
         [Fact]
