@@ -1,8 +1,12 @@
 /*
  * Stand-in for the DevExpress WPF grid, a commercial library that is not served. Not a rebuild: a
  * stock WPF DataGrid with one text column per GridColumn, bound to its FieldName. A row handle is
- * the row's index. An edited value is first checked by the column's Validate handlers; once it
- * has reached the row, the view raises CellValueChanged.
+ * the row's index. An edited value is first checked by the column's Validate handlers; it reaches
+ * the row as the cell's edit ends (Tab, Enter, a click elsewhere, or the focus leaving the grid),
+ * and then the view raises CellValueChanged, through the dispatcher. The focused row and column
+ * are kept when the focus leaves the grid: the first ones until a cell is picked. The view's
+ * GotFocus comes each time a cell gets the focus, after the CellValueChanged of the edit that
+ * moved it. A mouse event finds its cell by the mouse position.
  */
 using System;
 using System.Collections;
@@ -90,8 +94,8 @@ namespace DevExpress.Xpf.Grid
         public event EventHandler<CellValueChangedEventArgs> CellValueChanged;
         public event RoutedEventHandler GotFocus;
 
-        public GridColumn GetColumnByMouseEventArgs(MouseEventArgs e) { return Grid.ColumnAt(e.OriginalSource); }
-        public int GetRowHandleByMouseEventArgs(MouseEventArgs e) { return Grid.RowHandleAt(e.OriginalSource); }
+        public GridColumn GetColumnByMouseEventArgs(MouseEventArgs e) { return Grid.ColumnAt(Grid.HitAt(e)); }
+        public int GetRowHandleByMouseEventArgs(MouseEventArgs e) { return Grid.RowHandleAt(Grid.HitAt(e)); }
 
         internal void OnRowUpdated(RowEventArgs e) { RowUpdated?.Invoke(this, e); }
         internal void OnCellValueChanged(CellValueChangedEventArgs e) { CellValueChanged?.Invoke(this, e); }
@@ -118,12 +122,26 @@ namespace DevExpress.Xpf.Grid
                 if (e.EditAction == DataGridEditAction.Commit)
                     Dispatcher.BeginInvoke(new Action(() => view?.OnRowUpdated(new RowEventArgs(e.Row.Item))));
             };
-            // The view gets focus when the keyboard focus enters the grid.
+            grid.GotFocus += (s, e) =>
+            {
+                if (Ancestor<DataGridCell>(e.OriginalSource) != null)
+                    Dispatcher.BeginInvoke(new Action(() => view?.OnGotFocus(new RoutedEventArgs(GotFocusEvent, this))));
+            };
             grid.IsKeyboardFocusWithinChanged += (s, e) =>
             {
-                if ((bool)e.NewValue) view?.OnGotFocus(new RoutedEventArgs(GotFocusEvent, this));
+                if (!(bool)e.NewValue) grid.CommitEdit(DataGridEditingUnit.Row, true);
+            };
+            // The stock DataGrid clears its current cell when the focus leaves it.
+            grid.CurrentCellChanged += (s, e) =>
+            {
+                if (!grid.CurrentCell.IsValid) return;
+                focusedRow = grid.Items.IndexOf(grid.CurrentCell.Item);
+                focusedColumn = Columns.FirstOrDefault(c => c.Column == grid.CurrentCell.Column);
             };
         }
+
+        private int focusedRow;
+        private GridColumn focusedColumn;
 
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
 
@@ -143,17 +161,17 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        public GridColumn CurrentColumn { get { return Columns.FirstOrDefault(c => c.Column == grid.CurrentColumn); } }
+        public GridColumn CurrentColumn { get { return focusedColumn ?? Columns.FirstOrDefault(); } }
 
         public int VisibleRowCount { get { return grid.Items.Count; } }
 
-        internal int FocusedRowHandle { get { return grid.Items.IndexOf(grid.CurrentItem); } }
+        internal int FocusedRowHandle { get { return Math.Min(focusedRow, grid.Items.Count - 1); } }
 
         internal IList SelectedItems { get { return grid.SelectedItems; } }
 
         public int GetRowVisibleIndexByHandle(int rowHandle) { return rowHandle; }
 
-        public object GetFocusedRow() { return grid.CurrentItem; }
+        public object GetFocusedRow() { return FocusedRowHandle < 0 ? null : grid.Items[FocusedRowHandle]; }
 
         public object GetCellValue(int rowHandle, GridColumn column)
         {
@@ -201,12 +219,20 @@ namespace DevExpress.Xpf.Grid
             object row = e.Row.Item;
             PropertyInfo property = row.GetType().GetProperty(column.FieldName);
             object oldValue = property.GetValue(row);
-            // The binding writes the value to the row after this handler.
+            // The row's BindingGroup would hold the value until the row is left.
+            BindingExpression binding = e.EditingElement.GetBindingExpression(TextBox.TextProperty);
+            if (binding != null && binding.IsDirty) binding.UpdateSource();
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 object value = property.GetValue(row);
                 if (!Equals(value, oldValue)) view?.OnCellValueChanged(new CellValueChangedEventArgs(column, row, value, oldValue));
             }));
+        }
+
+        /// <summary>The element under the mouse: a double-click's source may already be swapped for the editor.</summary>
+        internal DependencyObject HitAt(MouseEventArgs e)
+        {
+            return VisualTreeHelper.HitTest(grid, e.GetPosition(grid))?.VisualHit;
         }
 
         internal GridColumn ColumnAt(object source)

@@ -1,12 +1,14 @@
 /*
  * Stand-in for the DevExpress WPF spreadsheet control, a commercial library that is not served.
  * Not a rebuild: the active worksheet's cells shown on a stock WPF DataGrid. A value a person
- * types sets the cell and raises CellValueChanged; Import, Clear and LoadDocument redraw the grid
- * and raise none. Each column header is a HeaderItem carrying the column's letter.
+ * types sets the cell and raises CellValueChanged as the cell's edit ends (Tab, Enter, a click
+ * elsewhere, or the focus leaving the grid); a value typed in the last shown row or column shows
+ * more, keeping the cell being edited. Import, Clear and LoadDocument redraw the grid and raise
+ * none. Each column header is a HeaderItem carrying the column's letter.
  */
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -33,6 +35,16 @@ namespace DevExpress.Xpf.Spreadsheet
             Content = grid;
             grid.LoadingRow += (s, e) => e.Row.Header = e.Row.GetIndex() + 1;
             grid.SelectedCellsChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
+            // The row's BindingGroup would hold the value until the row is left.
+            grid.CellEditEnding += (s, e) =>
+            {
+                BindingExpression binding = e.EditingElement.GetBindingExpression(TextBox.TextProperty);
+                if (e.EditAction == DataGridEditAction.Commit && binding != null && binding.IsDirty) binding.UpdateSource();
+            };
+            grid.IsKeyboardFocusWithinChanged += (s, e) =>
+            {
+                if (!(bool)e.NewValue) grid.CommitEdit(DataGridEditingUnit.Row, true);
+            };
             // Many imports in a row (one a case when a file loads) redraw once.
             ActiveWorksheet.Changed += (s, e) =>
             {
@@ -44,6 +56,7 @@ namespace DevExpress.Xpf.Spreadsheet
         }
 
         private bool redrawPending;
+        private ObservableCollection<SheetRow> rows;
 
         public Worksheet ActiveWorksheet { get; } = new Worksheet();
 
@@ -62,9 +75,18 @@ namespace DevExpress.Xpf.Spreadsheet
         {
             redrawPending = false;
             var used = ActiveWorksheet.GetUsedRange();
-            for (int c = grid.Columns.Count; c < Math.Max(26, used.ColumnCount + 5); c++)
+            rows = new ObservableCollection<SheetRow>();
+            Show(Math.Max(100, used.RowCount + 50), Math.Max(26, used.ColumnCount + 5));
+            grid.ItemsSource = rows;
+        }
+
+        /// <summary>Shows at least this many rows and columns, adding to those shown.</summary>
+        private void Show(int rowCount, int columnCount)
+        {
+            for (int c = grid.Columns.Count; c < columnCount; c++)
                 grid.Columns.Add(new DataGridTextColumn { Header = new HeaderItem { Caption = ColumnCaption(c) }, Binding = new Binding("[" + c + "]") });
-            grid.ItemsSource = Enumerable.Range(0, Math.Max(100, used.RowCount + 50)).Select(r => new SheetRow(this, r)).ToList();
+            for (int r = rows.Count; r < rowCount; r++)
+                rows.Add(new SheetRow(this, r));
         }
 
         private static string ColumnCaption(int column)
@@ -76,6 +98,7 @@ namespace DevExpress.Xpf.Spreadsheet
         {
             ActiveWorksheet.SetText(row, column, text);
             CellValueChanged?.Invoke(this, new SpreadsheetCellEventArgs(row, column, ActiveWorksheet.Cells[row, column].Value));
+            Dispatcher.BeginInvoke(new Action(() => Show(row + 2, column + 2)));
         }
 
         private sealed class SheetRow
