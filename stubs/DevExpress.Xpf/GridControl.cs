@@ -3,10 +3,10 @@
  * stock WPF DataGrid with one text column per GridColumn, bound to its FieldName. A row handle is
  * the row's index. An edited value is first checked by the column's Validate handlers; it reaches
  * the row as the cell's edit ends (Tab, Enter, a click elsewhere, or the focus leaving the grid),
- * and then the view raises CellValueChanged, through the dispatcher. The focused row and column
- * are kept when the focus leaves the grid: the first ones until a cell is picked. The view's
- * GotFocus comes each time a cell gets the focus, after the CellValueChanged of the edit that
- * moved it. A mouse event finds its cell by the mouse position.
+ * and the view raises CellValueChanged through the dispatcher, once the grid's edit is done. The
+ * focused row and column are kept when the focus leaves the grid: the first ones until a cell is
+ * picked. The view's GotFocus comes each time a cell gets the focus, after the CellValueChanged of
+ * the edit that moved it. A mouse event finds its cell by the mouse position.
  */
 using System;
 using System.Collections;
@@ -19,6 +19,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Threading;
 
 namespace DevExpress.Xpf.Grid
 {
@@ -125,7 +126,7 @@ namespace DevExpress.Xpf.Grid
             grid.GotFocus += (s, e) =>
             {
                 if (Ancestor<DataGridCell>(e.OriginalSource) != null)
-                    Dispatcher.BeginInvoke(new Action(() => view?.OnGotFocus(new RoutedEventArgs(GotFocusEvent, this))));
+                    Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => view?.OnGotFocus(new RoutedEventArgs(GotFocusEvent, this))));
             };
             grid.IsKeyboardFocusWithinChanged += (s, e) =>
             {
@@ -222,7 +223,8 @@ namespace DevExpress.Xpf.Grid
             // The row's BindingGroup would hold the value until the row is left.
             BindingExpression binding = e.EditingElement.GetBindingExpression(TextBox.TextProperty);
             if (binding != null && binding.IsDirty) binding.UpdateSource();
-            Dispatcher.BeginInvoke(new Action(() =>
+            // Below DataBind, so that it does not run inside the row commit's flush of the dispatcher.
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
             {
                 object value = property.GetValue(row);
                 if (!Equals(value, oldValue)) view?.OnCellValueChanged(new CellValueChangedEventArgs(column, row, value, oldValue));

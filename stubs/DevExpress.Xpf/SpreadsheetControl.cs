@@ -12,6 +12,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Threading;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpf.Spreadsheet.Internal;
 using DevExpress.XtraSpreadsheet;
@@ -98,7 +99,7 @@ namespace DevExpress.Xpf.Spreadsheet
         {
             ActiveWorksheet.SetText(row, column, text);
             CellValueChanged?.Invoke(this, new SpreadsheetCellEventArgs(row, column, ActiveWorksheet.Cells[row, column].Value));
-            Dispatcher.BeginInvoke(new Action(() => Show(row + 2, column + 2)));
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => Show(row + 2, column + 2)));
         }
 
         private sealed class SheetRow
