@@ -78,6 +78,7 @@ namespace FarStat.Business
             if (data != null && data.Count > 0)
             {
                 double cNt = 0;
+                double count = n();
                 //groupby object非數值型資料 string
                 System.Collections.Generic.IEnumerable<IGrouping<String, String>> query = data.GroupBy(i => i);
                 List<double> c0tLoti = new List<double>();
@@ -86,7 +87,7 @@ namespace FarStat.Business
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
                         cNt += Convert.ToDouble(temp.Count());
-                        double c0tLotisubi = ((cNt) / n());
+                        double c0tLotisubi = ((cNt) / count);
                         c0tLoti.Add(c0tLotisubi);
                     }
                 }
@@ -101,6 +102,7 @@ namespace FarStat.Business
             if (data != null && data.Count > 0)
             {
                 double cNt = 0;
+                double count = n();
                 System.Collections.Generic.IEnumerable<IGrouping<String, String>> query = data.GroupBy(i => i);
                 List<double> c0tLoti = new List<double>();
                 foreach (var temp in query)
@@ -108,7 +110,7 @@ namespace FarStat.Business
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
                         // the share of the values below this one
-                        double c0tLotisubi = ((cNt) / n());
+                        double c0tLotisubi = ((cNt) / count);
                         cNt += Convert.ToDouble(temp.Count());
                         c0tLoti.Add(c0tLotisubi);
                     }

@@ -30,8 +30,9 @@ namespace FarStat.Business
             // Zero differences are left out of the ranks; ties() counts them.
             for (int i = 0; i < size; i++)
             {
-                if (Convert.ToDouble(firstPaire[i]) != Convert.ToDouble(secpaire[i]))
-                    diff.Add((Convert.ToDouble(firstPaire[i]) - Convert.ToDouble(secpaire[i])));
+                double difference = Convert.ToDouble(firstPaire[i]) - Convert.ToDouble(secpaire[i]);
+                if (difference != 0)
+                    diff.Add(difference);
             }
             return diff;
         }
