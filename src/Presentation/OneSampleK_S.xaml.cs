@@ -2,8 +2,8 @@
  * Lets the user move dataset variable names between the AllVarLst pool and the SlcVarLst
  * selection, then hands the selected names to Output to write a one-sample K-S result.
  * InitialzControls sets the starting state both on open and on Reset: it empties both lists,
- * reloads names from AccessToData, fixes the test to the normal distribution and disables the
- * options that aren't offered. The arrow buttons call MoveItem and then enable or disable the
+ * reloads names from AccessToData, fixes the test to the normal distribution and disables OK and
+ * the options that aren't offered. The arrow buttons call MoveItem and then enable or disable the
  * other buttons from the list counts, so OK becomes enabled once names move right and is disabled
  * again when the selection empties.
  */
@@ -139,6 +139,7 @@ namespace FarStat.Presentation
             HelpBtn.IsEnabled = false;
             ResetBtn.IsEnabled = false;
             LeftBtn.IsEnabled = false;
+            OKBtn.IsEnabled = false;
 
             //set the initVar
             oCollection = AccessToData.GetVariableSView();
