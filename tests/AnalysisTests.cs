@@ -53,6 +53,12 @@ namespace FarStat.Tests
             Assert.Contains("جمع|4|100|3|100", rows);
             Assert.Contains("|انحراف معیار &plusmn میانگین|1/41 &plusmn 3|انحراف معیار &plusmn میانگین|1 &plusmn 2", rows);
             Assert.Contains("انحراف معیار &plusmn میانگین مربوط به متغیر m|21/6 &plusmn 40", rows);
+
+            // The extra variable's mean and std are taken over the cases, repeated values included, blanks left out.
+            Data.Load(("g", new[] { "1", "1", "1", "2", "2", "2", "2", "1" }), ("v", new[] { "5", "5", "7", "6", "6", "6", "9", "5" }),
+                      ("w", new[] { "3", "3", "4", "2", "2", "5", "5", "" }));
+            new Output(new List<string> { "v" }).WriteOutput(true, "g", "w");
+            Assert.Contains("انحراف معیار &plusmn میانگین مربوط به متغیر w|1/27 &plusmn 3/43", Data.Rows(DisplayOutput.Html));
         }
 
         [Fact]
@@ -74,6 +80,13 @@ namespace FarStat.Tests
             rows = Data.Rows(DisplayOutput.Html);
             Assert.Contains("|مقدار|Exact Sig(2 sided)", rows);
             Assert.Contains("تست مک نمار||1", rows);
+
+            // A case with a blank in either variable is not a valid case.
+            Data.Load(("a", new[] { "1", "1", "1", "2", "2", "2", "1", "2", "1", "" }), ("b", new[] { "1", "2", "2", "1", "1", "2", "1", "2", "", "2" }));
+            new Output(new List<string> { "b" }, new List<string> { "a" }).WriteCrosstab(new List<string> { "McNemar" });
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("تست مک نمار||1", rows);
+            Assert.Contains("تعداد موارد معتبر|8|", rows);
         }
 
         [Fact]
@@ -99,13 +112,15 @@ namespace FarStat.Tests
         }
 
         [Fact]
-        public void One_sample_t_test_leaves_a_blank_value_out_of_t_and_df()
+        public void One_sample_t_test_leaves_blank_values_out()
         {
-            Data.Load(("p", new[] { "10", "12", "9", "15", "20", "8", "" }));
+            Data.Load(("x", new[] { "5", "7", "", "6", "8", "5", "9", "6", "", "7", "4", "6" }));
 
-            new Output(new List<string> { "p" }).WriteOneSampleTTestOutPut(10);
+            new Output(new List<string> { "x" }).WriteOneSampleTTestOutPut(6);
 
-            Assert.Contains("p|1/27|5|0/26|2/333|----|-----", Data.Rows(DisplayOutput.Html));
+            List<string> rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("x|10|6/3|1/494|0/473", rows);
+            Assert.Contains("x|0/635|9|0/541|0/3|----|-----", rows);
         }
 
         [Fact]
@@ -162,6 +177,15 @@ namespace FarStat.Tests
             Assert.Contains("v - u ردیف های منفی ردیف های مثبت تساوی ها مجموع|5 1 4 10|3/1 5/5|15/5 5/5", rows);
             Assert.Contains("Z|-2/552|2/035|1/051", rows);
             Assert.Contains("asymp.Sig. 2-tailed|0/011|0/042|0/293", rows);
+
+            // A pair with a blank in either variable is left out.
+            Data.Load(("first", new[] { "10", "12", "", "15", "11", "14", "9", "13", "7", "16" }),
+                      ("second", new[] { "14", "13.5", "11", "16.2", "17.5", "12.5", "", "19", "9.5", "22" }));
+            new Output().WriteWilcoxonTest(new List<string> { "first" }, new List<string> { "second" });
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("second - first ردیف های منفی ردیف های مثبت تساوی ها مجموع|1 7 0 8|2/5 4/786|2/5 33/5", rows);
+            Assert.Contains("Z|-2/176", rows);
+            Assert.Contains("asymp.Sig. 2-tailed|0/03", rows);
         }
     }
 }

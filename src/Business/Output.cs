@@ -302,7 +302,7 @@ namespace FarStat.Business
                             {
                                 var mcNemar = new McNemar();
                                 var McNemarTest = mcNemar.McNemarTest(_rowNames, _colNames);
-                                allOutPut += HtmlBuilder.MCNemar(_rowNames.Count() , McNemarTest);
+                                allOutPut += HtmlBuilder.MCNemar(outPut.Count , McNemarTest);
                             }
                         }
                 }

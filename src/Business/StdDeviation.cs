@@ -95,7 +95,7 @@ namespace FarStat.Business
         {
             double stdDev = StdDev(DataList, mean);
 
-            double stdOfMean = stdDev / Math.Sqrt(DataList.Count);
+            double stdOfMean = stdDev / Math.Sqrt(DataList.Count(d => d != "." && d != ""));
             return stdOfMean;
         }
 

@@ -27,9 +27,12 @@ namespace FarStat.Business
             {
                 size = secpaire.Count;
             }
-            // Zero differences are left out of the ranks; ties() counts them.
+            // Pairs with a blank value, and zero differences, are left out of the ranks;
+            // ties() counts the zero differences.
             for (int i = 0; i < size; i++)
             {
+                if (firstPaire[i] == "" || secpaire[i] == "")
+                    continue;
                 double difference = Convert.ToDouble(firstPaire[i]) - Convert.ToDouble(secpaire[i]);
                 if (difference != 0)
                     diff.Add(difference);
@@ -222,7 +225,8 @@ namespace FarStat.Business
             List<double> diffFirstSec = new List<double>();
             for (int i = 0; i < firstPaire.Count; i++)
             {
-                diffFirstSec.Add(Convert.ToDouble(firstPaire[i])
+                if (firstPaire[i] != "" && secpaire[i] != "")
+                    diffFirstSec.Add(Convert.ToDouble(firstPaire[i])
                                                        - Convert.ToDouble(secpaire[i]));
 
             }

@@ -241,7 +241,7 @@ namespace FarStat.Presentation
             List<string> data = AccessToData.GetDataColByName(name);
             ArithMean mean = new ArithMean();
             StdDeviation std = new StdDeviation();
-            int N = data.Count;
+            int N = data.Count(d => d != "");
             double AMean =mean.Calculat_mean(data);
             double Std =std.StdDev(data,AMean);
             htmlMsg += "<td>" + name + "</td>";
@@ -531,23 +531,21 @@ namespace FarStat.Presentation
                     double sum = 0;
 
                     double sumpow2 = 0;
-                    var ExtraGroups = from x in CrossTabList
-                        group x by x.caseM_Std
-                        into DataGroup
-                        orderby DataGroup.Key
-                        select DataGroup;
-                    foreach (var G in ExtraGroups)
+                    var ExtraCases = (from x in CrossTabList
+                        where x.caseM_Std != ""
+                        select Convert.ToDouble(x.caseM_Std)).ToList();
+                    foreach (var value in ExtraCases)
                     {
-                        sum +=Convert.ToDouble(G.Key);
+                        sum +=value;
                     }
                     if (sum>0)
                     {
-                        AMean = sum / ExtraGroups.Count();
-                        foreach (var G in ExtraGroups)
+                        AMean = sum / ExtraCases.Count;
+                        foreach (var value in ExtraCases)
                         {
-                            sumpow2 +=Math.Pow(Convert.ToDouble(G.Key)-AMean,2);
+                            sumpow2 +=Math.Pow(value-AMean,2);
                         }
-                        Std = Math.Pow((sumpow2 / (ExtraGroups.Count()-1)),0.5);
+                        Std = Math.Pow((sumpow2 / (ExtraCases.Count-1)),0.5);
                         htmlMsg += "<tr style=\"outline: thin solid black;\">";
                         htmlMsg += "<td colspan=\"2\"> انحراف معیار &plusmn میانگین  مربوط به متغیر " + extraM_Std + "</td>";
                         htmlMsg += "<td>" + Math.Round(Std,2).ToString().Replace(".","/")+ " &plusmn " + Math.Round(AMean,2).ToString().Replace(".","/") + "</td>";
