@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using FarStat.Business;
 using Xunit;
 
@@ -34,15 +35,29 @@ namespace FarStat.Tests
             Assert.False(computes.CheckPranteses("( a  + b"));
             Assert.False(computes.checkvariables("a  + zz"));
             Assert.True(computes.checkvariables("a  + 2.5"));
+            // ** is one operator; comparison and logic operators cannot be evaluated.
+            Assert.True(computes.validFormat("a  ** 2"));
+            Assert.False(computes.validation("a  < 2"));
         }
 
-        [Fact]
-        public void Compute_follows_precedence_parentheses_and_negative_numbers()
+        // A fault in the operator stack makes calculation loop for ever: the timeout turns that into a failure.
+        [Fact(Timeout = 10000)]
+        public async Task Compute_follows_precedence_parentheses_and_negative_numbers()
         {
             Data.Load(("a", new[] { "1", "2" }), ("b", new[] { "4", "6" }));
-
-            Assert.Equal(new List<decimal> { -10, -16 }, new Computes().calculation("( a  + b  ) * - 2"));
-            Assert.Equal(new List<decimal> { 2, 4 }, new Computes().calculation("a  + b  / 2 - 1"));
+            await Task.Run(() =>
+            {
+                Assert.Equal(new List<decimal> { -10, -16 }, new Computes().calculation("( a  + b  ) * - 2"));
+                Assert.Equal(new List<decimal> { 2, 4 }, new Computes().calculation("a  + b  / 2 - 1"));
+                // Equal priorities from left to right, three priorities in a row, ** as one operator.
+                Assert.Equal(new List<decimal> { -4, -5 }, new Computes().calculation("a  - b  - 1"));
+                Assert.Equal(new List<decimal> { 2 }, new Computes().calculation("100 / 10 / 5"));
+                Assert.Equal(new List<decimal> { -63, -214 }, new Computes().calculation("a  - b  * b  ** 2"));
+                // A constant or a group on the left keeps its place; a group of one value is used once.
+                Assert.Equal(new List<decimal> { 9, 8 }, new Computes().calculation("10 - a "));
+                Assert.Equal(new List<decimal> { 1, 2 }, new Computes().calculation("( a  * b  ) / b "));
+                Assert.Equal(new List<decimal> { -4, -5 }, new Computes().calculation("( a  ) - ( b  + 1 )"));
+            });
         }
     }
 }

@@ -24,7 +24,9 @@ namespace FarStat.Business
 
         public bool validation(string text)
         {
-            List<char> charList = new List<char>() { '`', '!', '@', '#', '$', '%', '^', '?', ';', ',', '\\', ':', '\'', '"', '{', '}', '[', ']' };
+            // The comparison and logic operators have no priority in operatorPriority, so an
+            // expression with them cannot be evaluated.
+            List<char> charList = new List<char>() { '`', '!', '@', '#', '$', '%', '^', '?', ';', ',', '\\', ':', '\'', '"', '{', '}', '[', ']', '<', '>', '=', '~', '&', '|' };
             foreach (char ch in charList)
             {
                 if (text.Contains(ch))
@@ -94,6 +96,7 @@ namespace FarStat.Business
                         if (popItems.Count == 1)
                         {
                             if(!popItems[0].ToString().Equals("")) stack.Push(popItems[0]);
+                            popItems = new List<object>();
                         }
                         else if (popItems.Count == 2)
                         {
@@ -190,6 +193,7 @@ namespace FarStat.Business
                             stack.Push(OperatorPrecedence(temp2Stack));
                         }
                     }
+                    else if (c.Equals('*') && i + 1 < userInput.Length && userInput[i + 1].Equals('*')) { stack.Push("**"); i++; }
                     else if (!Char.IsWhiteSpace(c)) stack.Push(c.ToString());
 
                 }
@@ -363,6 +367,7 @@ namespace FarStat.Business
                     string curruntChar = text[i] + "";
                     if (isOperator(text[i].ToString()) && !text[i].ToString().Equals(")"))
                     {
+                        if (text[i].Equals('*') && i > 0 && text[i - 1].Equals('*')) continue; // the second star of **
 
                         stack.Push(text[i].ToString());
 
@@ -583,13 +588,13 @@ namespace FarStat.Business
         {
 
 
-            Stack<operators> localStack = new Stack<operators>();
+            Stack<operators> localStack = operatorstack;
 
             operators cOper = new operators();
             if (operatorstack.Count > 0)
             {
                 cOper = operatorstack.Pop();
-                while (cOper != null && cOper.operatorName != null && !cOper.operatorName.Trim().Equals("") && cOper.priority < oprs.priority)
+                while (cOper != null && cOper.operatorName != null && !cOper.operatorName.Trim().Equals("") && cOper.priority <= oprs.priority)
                 {
                     tempList.Add(cOper.operatorName);
                     if (operatorstack.Count > 0)
@@ -686,9 +691,9 @@ namespace FarStat.Business
                 firstDataList = (List<decimal>)popList[0];
                 if (decimal.TryParse(popList[2].ToString(), out secondNumber))
                 {
-                    if (getDeimalResultS(secondNumber, firstDataList, popList[1].ToString(), false) != null)
+                    if (getDeimalResultS(secondNumber, firstDataList, popList[1].ToString(), true) != null)
                     {
-                        Result = getDeimalResultS(secondNumber, firstDataList, popList[1].ToString(), false);
+                        Result = getDeimalResultS(secondNumber, firstDataList, popList[1].ToString(), true);
                     }
 
                 }
@@ -711,7 +716,7 @@ namespace FarStat.Business
                         }
                     }
                     secondDataList = newD;
-                    Result = getDeimalResultS(firstDataList, secondDataList, popList[1].ToString());
+                    Result = getDeimalResultS(secondDataList, firstDataList, popList[1].ToString());
                 }
                 else
                 {//it must be a column name
