@@ -36,6 +36,13 @@ namespace FarStat.Tests
             Assert.Contains("N|معتبر|10", rows);
             Assert.Contains("|نامعتبر|2", rows);
             Assert.Contains("6|3|25|30|60", rows);
+
+            // Values in numeric order, not text order ("10" after "9").
+            Data.Load(("x", new[] { "9", "10", "9", "2" }));
+            new Output(new List<string> { "x" }).WriteOutput(true, "", "");
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("9|2|50|50|75", rows);
+            Assert.Contains("10|1|25|25|100", rows);
         }
 
         [Fact]
@@ -186,6 +193,13 @@ namespace FarStat.Tests
             Assert.Contains("second - first ردیف های منفی ردیف های مثبت تساوی ها مجموع|1 7 0 8|2/5 4/786|2/5 33/5", rows);
             Assert.Contains("Z|-2/176", rows);
             Assert.Contains("asymp.Sig. 2-tailed|0/03", rows);
+
+            // Equal rank sums: Z 0 and p 1.
+            Data.Load(("e", new[] { "3", "5", "4", "6" }), ("f", new[] { "4", "4", "5", "5" }));
+            new Output().WriteWilcoxonTest(new List<string> { "e" }, new List<string> { "f" });
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("Z|0", rows);
+            Assert.Contains("asymp.Sig. 2-tailed|1", rows);
         }
     }
 }

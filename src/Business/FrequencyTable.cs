@@ -113,7 +113,8 @@ namespace FarStat.Business
         /// <param name="variable">變數</param>
         private void Grouping(List<String> variable)
         {
-            variable.Sort();
+            // in numeric order, on a copy: the caller's list keeps its order
+            variable = variable.OrderBy(value => value == "" || value == "." ? double.MinValue : Convert.ToDouble(value)).ToList();
 
                 foreach (String data in variable)
                 {

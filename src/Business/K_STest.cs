@@ -152,6 +152,7 @@ namespace FarStat.Business
 
         public double d_mines()
         {
+            if (data == null || data.Count == 0) return (0.0);
             List<double> cumulative = new List<double>();
             List<double> f0x = f_0();//累積次數↑
             cumulative = f0x;

@@ -258,7 +258,7 @@ namespace FarStat.Business
             List<double> positiveRank = positive_rank();
             List<double> negativeRank = negative_rank();
             List<double> values = new List<double>();
-            if (positiveRank[0] > negativeRank[0])
+            if (positiveRank[2] > negativeRank[2])
             {
                 minSumRank = negativeRank[2];
                 values.Add(0);

@@ -51,6 +51,7 @@ namespace FarStat.Business
 
         /// <summary>
         /// returns first copileted asym value
+        /// (the normal area between 0 and |z|; asymp_sig takes 1 - 2 * it)
         /// </summary>
         /// <param name="zValue"></param>
         /// <returns></returns>
@@ -65,14 +66,14 @@ namespace FarStat.Business
 
             if (zScore == 0.0)
             {
-                phi = 0.5;
+                phi = 0.0;
             }
             else
             {
                 if (zScore >= 9.0)
-                    return 1.0;
+                    return 0.5;
                 if (zScore <= -9)
-                    return 0;
+                    return 0.5;
 
                 double c = 1.0 / (1.0 + (0.2316419 * v));
                 double a = Math.Exp(-Math.Pow(v, 2) / 2.0) / Math.Sqrt(2.0 * Math.PI);
