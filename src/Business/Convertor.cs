@@ -88,6 +88,11 @@ namespace FarStat.Business
             {
                 throw;
             }
+            finally
+            {
+                cmd.Dispose();
+                con.Dispose();
+            }
         }
 
         public DataTable LoadDbfFileIntoDataTable(String directory, String fileName)
@@ -109,6 +114,10 @@ namespace FarStat.Business
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                con.Dispose();
             }
             return dataTable;
         }
