@@ -66,6 +66,14 @@ namespace FarStat.Tests
                       ("w", new[] { "3", "3", "4", "2", "2", "5", "5", "" }));
             new Output(new List<string> { "v" }).WriteOutput(true, "g", "w");
             Assert.Contains("انحراف معیار &plusmn میانگین مربوط به متغیر w|1/27 &plusmn 3/43", Data.Rows(DisplayOutput.Html));
+
+            // A case marked missing (".") has no row and is not in the total; a "." of w is left out.
+            Data.Load(("g", new[] { "1", "1", "2", "2" }), ("v", new[] { "5", ".", "5", "6" }), ("w", new[] { "3", ".", "4", "5" }));
+            new Output(new List<string> { "v" }).WriteOutput(true, "g", "w");
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("5|1|100|1|50", rows);
+            Assert.Contains("جمع|1|100|2|100", rows);
+            Assert.Contains("انحراف معیار &plusmn میانگین مربوط به متغیر w|1 &plusmn 4", rows);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace FarStat.Presentation
         public static double AMean { get; set; }
         public static double Std { get; set; }
         private static string styles = 
-            "font-face { font-family: Gandom; src: url('Gandom.ttf');}" +
+            "@font-face { font-family: Gandom; src: url('Gandom.ttf');}" +
             "html{direction: rtl; font-size:15px; margin: 10px;font-family:Gandom;}" +
             "body {font: normal medium/1.4 tahoma;}" +
             "table {border-collapse: collapse;width: 100;}" +
@@ -97,7 +97,7 @@ namespace FarStat.Presentation
                    "var range = document.createRange(); "+
                    "range.selectNode(document.getElementById(containerid));"+
                    "window.getSelection().removeAllRanges(); "+
-                   "window.getSelection().addRange(range);}}</script>"+
+                   "window.getSelection().addRange(range);}}" + script + "</script>"+
                    "</head><body  style=\"FontFamily:'B Lotus';\">";
         }
 
@@ -251,6 +251,7 @@ namespace FarStat.Presentation
             htmlMsg += "<td>" + Math.Round(std.StdErrorOfMean(data, AMean),3).ToString().Replace(".","/") + "</td>";
             htmlMsg += "</tr>";
             htmlMsg += "</table>";
+            htmlMsg += "</div>";
             return htmlMsg;
         }
 
@@ -401,6 +402,8 @@ namespace FarStat.Presentation
             htmlMsg += "<td colspan =\"2\" align = \"right\">Asymp. Sig. 2 tailed </td>";
             htmlMsg += "<td align = \"center\">" + Math.Round(pvalue,3).ToString().Replace(".","/") + "</td>";
             htmlMsg += "</tr>";
+            htmlMsg += "</table>";
+            htmlMsg += "</div>";
 
             return htmlMsg;
         }
@@ -427,6 +430,7 @@ namespace FarStat.Presentation
                 htmlMsg += "<div dir=\"rtl\" id=\"selectableCT\" onclick=\"selectText('selectableCT')\">";
                 htmlMsg +="<table width='" + (300 * Groups.Count()) + @"px' class=""TableStyle"">";
                 var Cases = from x in CrossTabList
+                    where x.Cases.ToString() != "."
                     group x by x.Cases
                     into DataGroup
                     orderby DataGroup.Key
@@ -498,7 +502,7 @@ namespace FarStat.Presentation
                 htmlMsg += "<tr><td>جمع</td>";
                 foreach (var G in Groups)
                 {
-                    htmlMsg += "<td>" + G.Count() + "</td>";
+                    htmlMsg += "<td>" + G.Count(x => x.Cases.ToString() != ".") + "</td>";
                     htmlMsg += "<td>" + 100 + "</td>";
                 }
                 if (isCrosstab)
@@ -532,7 +536,7 @@ namespace FarStat.Presentation
 
                     double sumpow2 = 0;
                     var ExtraCases = (from x in CrossTabList
-                        where x.caseM_Std != ""
+                        where x.caseM_Std != "" && x.caseM_Std != "."
                         select Convert.ToDouble(x.caseM_Std)).ToList();
                     foreach (var value in ExtraCases)
                     {
@@ -592,6 +596,7 @@ namespace FarStat.Presentation
                     orderby DataGroup.Key
                     select DataGroup;
                 var Cases = from x in CrossTabList
+                    where x.Cases.ToString() != "."
                     group x by x.Cases
                     into DataGroup
                     orderby DataGroup.Key
@@ -645,7 +650,7 @@ namespace FarStat.Presentation
                 htmlMsg += "<tr><td>جمع</td>";
                 foreach (var G in Groups)
                 {
-                    htmlMsg += "<td>" + G.Count() + "</td>";
+                    htmlMsg += "<td>" + G.Count(x => x.Cases.ToString() != ".") + "</td>";
                     htmlMsg += "<td>" + 100 + "</td>";
                 }
                 htmlMsg += "</tr>";
@@ -667,23 +672,21 @@ namespace FarStat.Presentation
                     double sum = 0;
 
                     double sumpow2 = 0;
-                    var ExtraGroups = from x in CrossTabList
-                        group x by x.caseM_Std
-                        into DataGroup
-                        orderby DataGroup.Key
-                        select DataGroup;
-                    foreach (var G in ExtraGroups)
+                    var ExtraCases = (from x in CrossTabList
+                        where x.caseM_Std != "" && x.caseM_Std != "."
+                        select Convert.ToDouble(x.caseM_Std)).ToList();
+                    foreach (var value in ExtraCases)
                     {
-                        sum +=Convert.ToDouble(G.Key);
+                        sum +=value;
                     }
                     if (sum>0)
                     {
-                        AMean = sum / ExtraGroups.Count();
-                        foreach (var G in ExtraGroups)
+                        AMean = sum / ExtraCases.Count;
+                        foreach (var value in ExtraCases)
                         {
-                            sumpow2 +=Math.Pow(Convert.ToDouble(G.Key)-AMean,2);
+                            sumpow2 +=Math.Pow(value-AMean,2);
                         }
-                        Std = Math.Pow((sumpow2 / (ExtraGroups.Count()-1)),0.5);
+                        Std = Math.Pow((sumpow2 / (ExtraCases.Count-1)),0.5);
                         htmlMsg += "<tr style=\"outline: thin solid black;\">";
                         htmlMsg += "<td colspan=\"2\"> انحراف معیار &plusmn میانگین  مربوط به متغیر " + extraM_Std + "</td>";
                         htmlMsg += "<td>" + Math.Round(Std,2).ToString().Replace(".","/")+ " &plusmn " + Math.Round(AMean,2).ToString().Replace(".","/") + "</td>";
