@@ -74,7 +74,7 @@ namespace FarStat.Presentation
                     RightBtn.IsEnabled = false;
                 }
                 // update the item for the slcVarLst
-                OKBtn.IsEnabled = true;
+                OKBtn.IsEnabled = SlcVarLst.Items.Count > 0;
                 // An empty property name sorts by the items themselves, so the names appear in
                 // ascending string order.
                 SlcVarLst.Items.SortDescriptions.Add(new SortDescription("", ListSortDirection.Ascending));

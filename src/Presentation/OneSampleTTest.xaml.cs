@@ -78,10 +78,10 @@ namespace FarStat.Presentation
             }
             if (AllVarLst.Items.Count <= 0)
             {
-                RightBtn.IsEnabled = true;
+                RightBtn.IsEnabled = false;
             }
             // OK becomes available as soon as a move to the right has happened.
-            if (OKBtn.IsEnabled == false)
+            if (OKBtn.IsEnabled == false && testVariable.Items.Count > 0)
             {
                 OKBtn.IsEnabled = true;
             }
@@ -141,10 +141,14 @@ namespace FarStat.Presentation
             for (int i = 0; i < testVariable.Items.Count; i++)
                 variableSlectedList.Add(testVariable.Items[i].ToString());
             // Blank or whitespace text gives 0; otherwise the text is converted with the current
-            // culture, e.g. "2.5" gives 2.5 where the decimal separator is a dot.
+            // culture, e.g. "2.5" gives 2.5 where the decimal separator is a dot. Text that is not a
+            // number is refused and the dialog stays open.
             double testValue = 0;
-            if (!txtTestValue.Text.Trim().Equals(""))
-                            testValue = Convert.ToDouble(txtTestValue.Text);
+            if (!txtTestValue.Text.Trim().Equals("") && !double.TryParse(txtTestValue.Text, out testValue))
+            {
+                MessageBox.Show("Invalid Test Value");
+                return;
+            }
             // The selected names and the test value are passed to Output, then the window closes.
             FarStat.Business.Output outputInit = new FarStat.Business.Output(variableSlectedList);
             outputInit.WriteOneSampleTTestOutPut(testValue);
