@@ -164,6 +164,13 @@ namespace FarStat.Tests
             Assert.Contains("بیشترین تفاوت|مطلق مثبت منفی|0/18 0/18 0/12", rows);
             Assert.Contains("Z کولموگروف اسمینوروف|0/568", rows);
             Assert.Contains("Asymp. Sig. 2 tailed|0/904", rows);
+
+            // A variable whose cases are all blank has no D to take.
+            Data.Load(("e", new[] { "", "", "" }));
+            new Output(new List<string> { "e" }).WriteOneSampleK_S();
+            rows = Data.Rows(DisplayOutput.Html);
+            Assert.Contains("تعداد|0", rows);
+            Assert.Contains("بیشترین تفاوت|مطلق مثبت منفی|0 0 0", rows);
         }
 
         [Fact]

@@ -123,7 +123,7 @@ namespace FarStat.Business
 
         public double d_pluse()
         {
-            if (data != null && data.Count > 0)
+            if (data != null && n() > 0)
             {
 
                 List<double> f0x = f_0();//理論值
@@ -152,7 +152,7 @@ namespace FarStat.Business
 
         public double d_mines()
         {
-            if (data == null || data.Count == 0) return (0.0);
+            if (data == null || n() == 0) return (0.0);
             List<double> cumulative = new List<double>();
             List<double> f0x = f_0();//累積次數↑
             cumulative = f0x;
