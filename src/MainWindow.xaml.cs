@@ -667,7 +667,7 @@ namespace FarStat
 
         private void MenuItem_Click_2(object sender, RoutedEventArgs e)
         {
-            var window = new WilcaxonTest();
+            var window = new WilcoxonTest();
             window.ShowDialog();
         }
 
@@ -851,7 +851,7 @@ namespace FarStat
 
         private void Wilcoxon_Click(object sender, RoutedEventArgs e)
         {
-            var window = new WilcaxonTest();
+            var window = new WilcoxonTest();
             window.ShowDialog();
         }
 

@@ -11,14 +11,14 @@ namespace FarStat.Presentation
     /// <summary>
     /// Interaction logic for WilcoxonTest.xaml
     /// </summary>
-    public partial class WilcaxonTest : Window
+    public partial class WilcoxonTest : Window
     {
 
         ObservableCollection<VariableView> oCollection = new ObservableCollection<VariableView>();
         
         List<GrdRow> grdRows = new List<GrdRow>();
 
-        public WilcaxonTest()
+        public WilcoxonTest()
         {
             InitializeComponent();
             initiate();
