@@ -324,7 +324,7 @@ namespace FarStat
 
         public object sprDataView_CustomDrawColumnHeader { get; set; }
 
-        private void MenuItem_Click_1(object sender, RoutedEventArgs e)
+        private void SingleVariableMenuItem_Click(object sender, RoutedEventArgs e)
         {
            
             var frequency = new Frequency(GetDataTable(),false);
@@ -387,7 +387,7 @@ namespace FarStat
 
             }
         }
-        private void GridColumn_Validate_1(object sender, GridCellValidationEventArgs e)
+        private void NameColumn_Validate(object sender, GridCellValidationEventArgs e)
         {
             if (e.Cell.Property == "Name")
             {
@@ -413,7 +413,7 @@ namespace FarStat
         }
 
 
-        private void MenuItem_GotFocus(object sender, RoutedEventArgs e)
+        private void FrequenciesMenuItem_GotFocus(object sender, RoutedEventArgs e)
         {
             var used = sprDataView.ActiveWorksheet.GetUsedRange();
             if (used.RowCount <= 0 || (used.RowCount == 1 && used.ColumnCount == 1 && ((sprDataView.ActiveWorksheet.Rows[0])[0].Value).ToString() == ""))

@@ -161,7 +161,7 @@ namespace FarStat.Presentation
         /// <summary>
         /// Closes without calling Output, so no result is written.
         /// </summary>
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void CancelBtn_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }

@@ -130,7 +130,7 @@ namespace FarStat.Presentation
             }           
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void CancelBtn_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }

@@ -130,7 +130,7 @@ namespace FarStat.Presentation
             initiate();
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void CancelBtn_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }
