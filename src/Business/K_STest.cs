@@ -77,22 +77,22 @@ namespace FarStat.Business
         {
             if (data != null && data.Count > 0)
             {
-                double cNt = 0;
+                double cumulativeCount = 0;
                 double count = n();
                 //groupby object非數值型資料 string
                 System.Collections.Generic.IEnumerable<IGrouping<String, String>> query = data.GroupBy(i => i);
-                List<double> c0tLoti = new List<double>();
+                List<double> cumulativeShares = new List<double>();
                 foreach (var temp in query)
                 {
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
-                        cNt += Convert.ToDouble(temp.Count());
-                        double c0tLotisubi = ((cNt) / count);
-                        c0tLoti.Add(c0tLotisubi);
+                        cumulativeCount += Convert.ToDouble(temp.Count());
+                        double cumulativeShare = ((cumulativeCount) / count);
+                        cumulativeShares.Add(cumulativeShare);
                     }
                 }
 
-                return c0tLoti;
+                return cumulativeShares;
             }
             return null;
         }
@@ -101,22 +101,22 @@ namespace FarStat.Business
         {
             if (data != null && data.Count > 0)
             {
-                double cNt = 0;
+                double cumulativeCount = 0;
                 double count = n();
                 System.Collections.Generic.IEnumerable<IGrouping<String, String>> query = data.GroupBy(i => i);
-                List<double> c0tLoti = new List<double>();
+                List<double> cumulativeShares = new List<double>();
                 foreach (var temp in query)
                 {
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
                         // the share of the values below this one
-                        double c0tLotisubi = ((cNt) / count);
-                        cNt += Convert.ToDouble(temp.Count());
-                        c0tLoti.Add(c0tLotisubi);
+                        double cumulativeShare = ((cumulativeCount) / count);
+                        cumulativeCount += Convert.ToDouble(temp.Count());
+                        cumulativeShares.Add(cumulativeShare);
                     }
                 }
 
-                return c0tLoti;
+                return cumulativeShares;
             }
             return null;
         }

@@ -26,7 +26,7 @@ namespace FarStat.Business
             }
             else
             {
-                string rowValue = Two_Tailed_Async(linqCrosstab[1].Value.Count, linqCrosstab[2].Value.Count);
+                string rowValue = Two_Tailed_Exact_Sig(linqCrosstab[1].Value.Count, linqCrosstab[2].Value.Count);
 
                 return rowValue;
             }
@@ -51,7 +51,7 @@ namespace FarStat.Business
             return crossData;
         }
 
-        public String Two_Tailed_Async(int b, int c)
+        public String Two_Tailed_Exact_Sig(int b, int c)
         {
 
             int N = b + c;

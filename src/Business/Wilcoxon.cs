@@ -46,20 +46,20 @@ namespace FarStat.Business
             List<double> ranks = new List<double>();
             List<double> differenceWhitValue = new List<double>();
             double rowIndex = 0;
-            int kinsChirCounter = 0;
-            double averagitingNum = 0;
+            int tieStart = 0;
+            double averageRank = 0;
             List<double> arrang = arrangment(difference);
             for (int i = 0; i < difference.Count; i++)
             {
                 ranks.Add(i + 1);
             }
             var groups = arrang.GroupBy(i => i);
-            List<double> kinCh = new List<double>();
+            List<double> tiedValues = new List<double>();
             foreach (var ki in groups)
             {
                 if (ki.Count() > 1)
                 {
-                    kinCh.Add(ki.Key);
+                    tiedValues.Add(ki.Key);
                 }
             }
             for (int a = 0; a < arrang.Count; a++)
@@ -68,12 +68,12 @@ namespace FarStat.Business
                 {
                     double summA = 0.0;
                     rowIndex = 1;
-                    for (int b = 0; b < kinCh.Count; b++)
+                    for (int b = 0; b < tiedValues.Count; b++)
                     {
 
                         double arang = arrang[a];
-                        double combinedKinCh = kinCh[b];
-                        if (arang == combinedKinCh)
+                        double tiedValue = tiedValues[b];
+                        if (arang == tiedValue)
                         {
 
                             foreach (var kC in groups)
@@ -81,18 +81,18 @@ namespace FarStat.Business
                                 if (kC.Key == arang)
                                 {
                                     rowIndex = kC.Count();
-                                    kinsChirCounter = a;
+                                    tieStart = a;
                                 }
                             }
 
                             for (int c = 0; c < rowIndex; c++)
                             {
-                                summA = summA + (kinsChirCounter + (c + 1));
+                                summA = summA + (tieStart + (c + 1));
                             }
-                            averagitingNum = summA / rowIndex;
+                            averageRank = summA / rowIndex;
                             for (int d = 0; d < rowIndex; d++)
                             {
-                                ranks[kinsChirCounter + d] = averagitingNum;
+                                ranks[tieStart + d] = averageRank;
                             }
 
                             break;
@@ -291,27 +291,27 @@ namespace FarStat.Business
             List<double> diff = differnte();
             List<double> arrang = arrangment(diff);
             var groups = arrang.GroupBy(i => i);
-            List<int> listMaxVal = new List<int>();
-            List<int> listAXTIC = new List<int>();
+            List<int> groupSizes = new List<int>();
+            List<int> tieSizes = new List<int>();
             foreach (var ki in groups)
             {
                 if (ki != null)
                 {
                     if (!(ki.Key.ToString()).Trim().Equals(""))
                     {
-                        listMaxVal.Add(ki.Count());
+                        groupSizes.Add(ki.Count());
                     }
                 }
             }
 
-            for (int i = 0; i < listMaxVal.Count; i++)
+            for (int i = 0; i < groupSizes.Count; i++)
             {
-                if (listMaxVal[i] > 1)
+                if (groupSizes[i] > 1)
                 {
-                    listAXTIC.Add(listMaxVal[i]);
+                    tieSizes.Add(groupSizes[i]);
                 }
             }
-            return listAXTIC;
+            return tieSizes;
         }
         /// <summary>
         /// index outs asymbsig value

@@ -474,11 +474,11 @@ namespace FarStat.Presentation
                         
                         if (items != null && items.Count > 0)
                         {
-                            int pic = CrossTabList.Where(da => da.caseGroup.Equals(name) && da.Cases.ToString() != ".").ToList().Count;
+                            int groupCount = CrossTabList.Where(da => da.caseGroup.Equals(name) && da.Cases.ToString() != ".").ToList().Count;
                             htmlMsg += "<td>" + items[0].Count() + "</td>";
-                            htmlMsg += "<td>" + Math.Round((double)items[0].Count() / pic * 100, 3).ToString().Replace(".","/") + "</td>";
+                            htmlMsg += "<td>" + Math.Round((double)items[0].Count() / groupCount * 100, 3).ToString().Replace(".","/") + "</td>";
                             sum += items[0].Count();
-                            sump += ((double)items[0].Count() / pic * 100);
+                            sump += ((double)items[0].Count() / groupCount * 100);
                             
                         }
                         else
@@ -634,9 +634,9 @@ namespace FarStat.Presentation
                         
                         if (items != null && items.Count > 0)
                         {
-                            int pic = CrossTabList.Where(da => da.caseGroup.Equals(name) && da.Cases.ToString() != ".").ToList().Count;
+                            int groupCount = CrossTabList.Where(da => da.caseGroup.Equals(name) && da.Cases.ToString() != ".").ToList().Count;
                             htmlMsg += "<td>" + items[0].Count() + "</td>";
-                            htmlMsg += "<td>" + ((double)items[0].Count() / pic * 100).ToString().Replace(".","/") + "</td>";
+                            htmlMsg += "<td>" + ((double)items[0].Count() / groupCount * 100).ToString().Replace(".","/") + "</td>";
 
                         }
                         else
