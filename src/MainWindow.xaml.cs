@@ -162,8 +162,7 @@ namespace FarStat
 
         private bool CleanSheet()
         {
-            DataTable dataView = new DataTable();
-            dataView = GetDataTable();
+            DataTable dataView = GetDataTable();
             if (dataView.Rows.Count > 0)
             {
                 if (MessageBox.Show("This Operation Cause Data Lost.Do you Want to Continue?", "Warning", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
@@ -515,8 +514,7 @@ namespace FarStat
                     int countOfFixedName = 0;
                     foreach (VariableView variableView  in currentVariableView)
                     {
-                        var var = variableView;
-                        if(var.Name.Trim().Equals(e.Value.ToString().Trim()))
+                        if(variableView.Name.Trim().Equals(e.Value.ToString().Trim()))
                         {
                             countOfFixedName++;
                         }
@@ -540,8 +538,7 @@ namespace FarStat
                         ObservableCollection<VariableView> collection = new ObservableCollection<VariableView>();
                         foreach (VariableView variable in prevVariableView)
                         {
-                            var var = variable;
-                            collection.Add(var);
+                            collection.Add(variable);
                         }
                         AccessToData.UpdateVariableSView(collection);
                         GrdVarView.ItemsSource = null;
@@ -697,8 +694,7 @@ namespace FarStat
                     VariableView selected = new VariableView();
                     foreach (var row in view.SelectedRows )
                     {
-                        var currentItem = (VariableView)row;
-                        selected = currentItem;
+                        selected = (VariableView)row;
                         break;
                     }
                     
@@ -740,8 +736,7 @@ namespace FarStat
                     VariableView selected = new VariableView();
                     foreach (var row in view.SelectedRows)
                     {
-                        var currentItem = (VariableView)row;
-                        selected = currentItem;
+                        selected = (VariableView)row;
                         break;
                     }
 

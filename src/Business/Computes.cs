@@ -124,8 +124,7 @@ namespace FarStat.Business
                                     List<decimal> newD = new List<decimal>();
                                     foreach (object o in dList)
                                     {
-                                        object obj = o;
-                                        newD = (List<decimal>)obj;
+                                        newD = (List<decimal>)o;
                                     }
                                     for (int j = 0; j < newD.Count; j++)
                                     {
@@ -137,8 +136,7 @@ namespace FarStat.Business
                                 }
                                 else
                                 {
-                                    string strCOL = "";
-                                    strCOL = "" + popItems[0];
+                                    string strCOL = "" + popItems[0];
                                     List<decimal> dList = new List<decimal>();
                                     List<string> list = AccessToData.GetDataColByName(strCOL);
                                     for (int j = 0; j < list.Count; j++)
@@ -228,8 +226,7 @@ namespace FarStat.Business
                     List<object> tempList2 = (List<object>)popItem;
                     foreach (object o in tempList2)
                     {
-                        object obj = o;
-                        firstNumbers = (List<decimal>)obj;
+                        firstNumbers = (List<decimal>)o;
                     }
                 }
             }
@@ -304,8 +301,7 @@ namespace FarStat.Business
                             List<decimal> newD = new List<decimal>();
                             foreach (object o in dList)
                             {
-                                object obj = o;
-                                newD = (List<decimal>)obj;
+                                newD = (List<decimal>)o;
                             }
                             for (int j = 0; j < newD.Count; j++)
                             {
@@ -318,8 +314,7 @@ namespace FarStat.Business
                         }
                         else
                         {
-                            string strCOL = "";
-                            strCOL = "" + popItems[i];
+                            string strCOL = "" + popItems[i];
                             List<decimal> dList = new List<decimal>();
                             List<string> list = AccessToData.GetDataColByName(strCOL);
                             for (int j = 0; j < list.Count; j++)
@@ -659,15 +654,13 @@ namespace FarStat.Business
                 }
                 else if (ISCastableToObjectList(popList[2]))
                 {
-                    List<object> dList = new List<object>();
-                    dList = (List<object>)popList[2];
+                    List<object> dList = (List<object>)popList[2];
                     List<decimal> newD = new List<decimal>();
                     foreach (object o in dList)
                     {
-                        object obj = o;
-                        if (ISCastableToDecimalList(obj))
+                        if (ISCastableToDecimalList(o))
                         {
-                            newD = (List<decimal>)obj;
+                            newD = (List<decimal>)o;
                         }
                     }
                     secondDataList = newD;
@@ -704,15 +697,13 @@ namespace FarStat.Business
                 }
                 else if (ISCastableToObjectList(popList[2]))
                 {
-                    List<object> dList = new List<object>();
-                    dList = (List<object>)popList[2];
+                    List<object> dList = (List<object>)popList[2];
                     List<decimal> newD = new List<decimal>();
                     foreach (object o in dList)
                     {
-                        object obj = o;
-                        if (ISCastableToDecimalList(obj))
+                        if (ISCastableToDecimalList(o))
                         {
-                            newD = (List<decimal>)obj;
+                            newD = (List<decimal>)o;
                         }
                     }
                     secondDataList = newD;
@@ -730,15 +721,13 @@ namespace FarStat.Business
             else if (ISCastableToObjectList(popList[0]))
             {
 
-                List<object> dList = new List<object>();
-                dList = (List<object>)popList[0];
+                List<object> dList = (List<object>)popList[0];
                 List<decimal> newD = new List<decimal>();
                 foreach (object o in dList)
                 {
-                    object obj = o;
-                    if (ISCastableToDecimalList(obj))
+                    if (ISCastableToDecimalList(o))
                     {
-                        newD = (List<decimal>)obj;
+                        newD = (List<decimal>)o;
                     }
                 }
                 firstDataList = newD;
@@ -758,15 +747,13 @@ namespace FarStat.Business
                 }
                 else if (ISCastableToObjectList(popList[2]))
                 {
-                    List<object> dList1 = new List<object>();
-                    dList1 = (List<object>)popList[2];
+                    List<object> dList1 = (List<object>)popList[2];
                     List<decimal> newD1 = new List<decimal>();
                     foreach (object o in dList1)
                     {
-                        object obj = o;
-                        if (ISCastableToDecimalList(obj))
+                        if (ISCastableToDecimalList(o))
                         {
-                            newD = (List<decimal>)obj;
+                            newD = (List<decimal>)o;
                         }
                     }
                     secondDataList = newD;
@@ -801,15 +788,13 @@ namespace FarStat.Business
                 }
                 else if (ISCastableToObjectList(popList[2]))
                 {
-                    List<object> dList = new List<object>();
-                    dList = (List<object>)popList[2];
+                    List<object> dList = (List<object>)popList[2];
                     List<decimal> newD = new List<decimal>();
                     foreach (object o in dList)
                     {
-                        object obj = o;
-                        if (ISCastableToDecimalList(obj))
+                        if (ISCastableToDecimalList(o))
                         {
-                            newD = (List<decimal>)obj;
+                            newD = (List<decimal>)o;
                         }
                     }
                     secondDataList = newD;

@@ -137,9 +137,7 @@ namespace FarStat.Business
                 allOutPut += HtmlBuilder.H3("جدول فرآوانی" , "");
                 foreach (string Name in variableName)
                 {
-                    string _name = Name;
-                    List<string> Data = new List<string>();
-                    Data = AccessToData.GetDataColByName(_name);
+                    List<string> Data = AccessToData.GetDataColByName(Name);
                     FrequencyTable frequencyT = new FrequencyTable(Data);
                     classRanks = frequencyT.ClassRank();
                     var _aMean = new ArithMean();
@@ -148,7 +146,7 @@ namespace FarStat.Business
                     stanardDeviation = stdDev.StdDev(Data, aMean);
                 
                     allOutPut += HtmlBuilder.ClassRank(classRanks);
-                    allOutPut += HtmlBuilder.FrequencyTable(_name, frequencyT.DataName, frequencyT.DataCount, frequencyT.Percent, frequencyT.validPercent, frequencyT.CPercent, frequencyT.MissingCount, aMean, stanardDeviation);
+                    allOutPut += HtmlBuilder.FrequencyTable(Name, frequencyT.DataName, frequencyT.DataCount, frequencyT.Percent, frequencyT.validPercent, frequencyT.CPercent, frequencyT.MissingCount, aMean, stanardDeviation);
                 }
 
             }
@@ -164,18 +162,17 @@ namespace FarStat.Business
                     m_std = AccessToData.GetDataColByName(extraM_Std);
                 foreach (string Name in variableName)
                 {
-                    string _name = Name;
-                    Data = AccessToData.GetDataColByName(_name);
+                    Data = AccessToData.GetDataColByName(Name);
                     List<Output.Crosstab> outPut = new List<Crosstab>();
                     if (extraM_Std != null && extraM_Std != "")
                     {
                         outPut = groupingData(Data, group, m_std, extraM_Std);
-                        allOutPut += HtmlBuilder.CrosstabTable(outPut, _name, extraM_Std , false);
+                        allOutPut += HtmlBuilder.CrosstabTable(outPut, Name, extraM_Std , false);
                     }
                     else
                     {
                         outPut = groupingData(Data, group, null, null);
-                        allOutPut += HtmlBuilder.CrosstabTable(outPut, _name, null , false);
+                        allOutPut += HtmlBuilder.CrosstabTable(outPut, Name, null , false);
                     }
 
                 }

@@ -71,14 +71,12 @@ namespace FarStat.Business
                     for (int b = 0; b < tiedValues.Count; b++)
                     {
 
-                        double arang = arrang[a];
-                        double tiedValue = tiedValues[b];
-                        if (arang == tiedValue)
+                        if (arrang[a] == tiedValues[b])
                         {
 
                             foreach (var kC in groups)
                             {
-                                if (kC.Key == arang)
+                                if (kC.Key == arrang[a])
                                 {
                                     rowIndex = kC.Count();
                                     tieStart = a;
@@ -113,15 +111,11 @@ namespace FarStat.Business
 
                 for (int l = 0; l < differenceWhitValue.Count; l++)
                 {
-                    var diV = differenceWhitValue[l];
-                    var negNeg = negitive[v];
-
-                    if (Math.Abs(negNeg) == diV)
+                    if (Math.Abs(negitive[v]) == differenceWhitValue[l])
                     {
 
-                        var conter = l;
-                        differenceWhitValue[conter] = differenceWhitValue[conter] * -1;
-                        ranks[conter] = ranks[conter] * -1;
+                        differenceWhitValue[l] = differenceWhitValue[l] * -1;
+                        ranks[l] = ranks[l] * -1;
                         break;
                     }
                 }

@@ -59,20 +59,17 @@ namespace FarStat.Business
         {
             double phi = 0.0;
 
+            double v = Math.Abs(zValue);
 
-            double zScore =(zValue);
-           
-            double v = Math.Abs(zScore);
-
-            if (zScore == 0.0)
+            if (zValue == 0.0)
             {
                 phi = 0.0;
             }
             else
             {
-                if (zScore >= 9.0)
+                if (zValue >= 9.0)
                     return 0.5;
-                if (zScore <= -9)
+                if (zValue <= -9)
                     return 0.5;
 
                 double c = 1.0 / (1.0 + (0.2316419 * v));

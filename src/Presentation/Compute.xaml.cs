@@ -261,8 +261,7 @@ namespace FarStat.Presentation
                         {
                             if (computObj.checkvariables(rtbRange.Text.Trim()))
                             {
-                                List<decimal> result = new List<decimal>();
-                                result = computObj.calculation(rtbRange.Text);
+                                List<decimal> result = computObj.calculation(rtbRange.Text);
                                 AddDataToSpreadSheet(result);
                             }
                             else

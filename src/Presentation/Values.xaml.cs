@@ -148,10 +148,9 @@ namespace FarStat.Presentation
                             MessageBox.Show("value must be unique!");
                             return;
                         }
-                        BindValue bValue = new BindValue();
                         // This is the selected row object itself, so the next lines edit it in
                         // place; the loop then puts it back at the position with the same id.
-                        bValue = (BindValue)lstValues.Items[lstValues.SelectedIndex];
+                        BindValue bValue = (BindValue)lstValues.Items[lstValues.SelectedIndex];
                         bValue.lable = txtLable.Text.Trim();
                         bValue.value = value;
                         bValue.displayStr = txtvalue.Text.Trim() + "= \"" + txtLable.Text.Trim() + "\"";
@@ -188,8 +187,7 @@ namespace FarStat.Presentation
         {
             if (lstValues.SelectedIndex > -1)
             {
-                BindValue bValue = new BindValue();
-                bValue = (BindValue)lstValues.Items[lstValues.SelectedIndex];
+                BindValue bValue = (BindValue)lstValues.Items[lstValues.SelectedIndex];
                 for (int i = 0; i < valueList.Count; i++)
                 {
                     if (valueList[i].id == bValue.id)
@@ -214,8 +212,7 @@ namespace FarStat.Presentation
         {
             if (lstValues.SelectedIndex > -1)
             {
-                BindValue bValue = new BindValue();
-                bValue = (BindValue)lstValues.Items[lstValues.SelectedIndex];
+                BindValue bValue = (BindValue)lstValues.Items[lstValues.SelectedIndex];
                 txtLable.Text = bValue.lable;
                 txtvalue.Text = bValue.value.ToString();
             }
