@@ -23,10 +23,9 @@ namespace FarStat.Business
 
             foreach (var num in DataList)
             {
-                if (Convert.ToString(num) != "" && (Convert.ToString(num) != null))
+                if (num != "" && num != null)
                 {
-                    string st = Convert.ToString(num);
-                    double val = Convert.ToDouble(st);
+                    double val = Convert.ToDouble(num);
                     sum = sum + val;
                     total_num++;
                 }

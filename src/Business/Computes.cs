@@ -836,11 +836,11 @@ namespace FarStat.Business
                         {
                             for (int i = 0; i < firstDataList.Count; i++)
                             {
-                                if (secDataList[i] != new decimal(0))
+                                if (secDataList[i] != 0)
                                 {
-                                    Returner.Add(firstDataList[i] / Convert.ToDecimal(secDataList[i]));
+                                    Returner.Add(firstDataList[i] / secDataList[i]);
                                 }
-                                else Returner.Add(new decimal(0));
+                                else Returner.Add(0);
                             }
                         }
                         catch (Exception)
@@ -893,11 +893,11 @@ namespace FarStat.Business
                         {
                             for (int i = 0; i < firstDataList.Count; i++)
                             {
-                                if (Convert.ToDecimal(secDataList[i]) != new decimal(0))
+                                if (Convert.ToDecimal(secDataList[i]) != 0)
                                 {
                                     Returner.Add(Convert.ToDecimal(firstDataList[i]) / Convert.ToDecimal(secDataList[i]));
                                 }
-                                else Returner.Add(new decimal(0));
+                                else Returner.Add(0);
                             }
                         }
                         catch (Exception)
@@ -964,11 +964,11 @@ namespace FarStat.Business
                             {
                                 if (isDecimalFirst)
                                 {
-                                    if (DataList[i] != new decimal(0)) Returner.Add(firstNumber / DataList[i]); else Returner.Add(new decimal(0));
+                                    if (DataList[i] != 0) Returner.Add(firstNumber / DataList[i]); else Returner.Add(0);
                                 }
                                 else
                                 {
-                                    if (firstNumber != new decimal(0)) Returner.Add(DataList[i] / firstNumber); else Returner.Add(new decimal(0));
+                                    if (firstNumber != 0) Returner.Add(DataList[i] / firstNumber); else Returner.Add(0);
                                 }
                             }
 
@@ -1047,12 +1047,12 @@ namespace FarStat.Business
                             {
                                 if (isDecimalFirst)
                                 {
-                                    if (Convert.ToDecimal(DataList[i]) != new decimal(0)) Returner.Add(firstNumber / Convert.ToDecimal(DataList[i])); else Returner.Add(new decimal(0));
+                                    if (Convert.ToDecimal(DataList[i]) != 0) Returner.Add(firstNumber / Convert.ToDecimal(DataList[i])); else Returner.Add(0);
 
                                 }
                                 else
                                 {
-                                    if (firstNumber != new decimal(0)) Returner.Add(Convert.ToDecimal(DataList[i]) / firstNumber); else Returner.Add(new decimal(0));
+                                    if (firstNumber != 0) Returner.Add(Convert.ToDecimal(DataList[i]) / firstNumber); else Returner.Add(0);
                                 }
                             }
 
@@ -1131,11 +1131,11 @@ namespace FarStat.Business
                             {
                                 if (isDecimalFirst)
                                 {
-                                    if (Convert.ToDecimal(DataList[i]) != new decimal(0)) Returner.Add(decimalList[i] / Convert.ToDecimal(DataList[i])); else Returner.Add(new decimal(0));
+                                    if (Convert.ToDecimal(DataList[i]) != 0) Returner.Add(decimalList[i] / Convert.ToDecimal(DataList[i])); else Returner.Add(0);
                                 }
                                 else
                                 {
-                                    if (decimalList[i] != 0) Returner.Add(Convert.ToDecimal(DataList[i]) / decimalList[i]); else Returner.Add(new decimal(0));
+                                    if (decimalList[i] != 0) Returner.Add(Convert.ToDecimal(DataList[i]) / decimalList[i]); else Returner.Add(0);
                                 }
                             }
 
@@ -1185,7 +1185,7 @@ namespace FarStat.Business
                     case "*":
                         return firstNumber * secondNumber;
                     case "/":
-                        if (secondNumber != new decimal(0)) return firstNumber / secondNumber;; return new decimal(0);
+                        if (secondNumber != 0) return firstNumber / secondNumber; return 0;
 
 
                     case "**":
@@ -1194,11 +1194,11 @@ namespace FarStat.Business
                         return (decimal)Math.Pow(x, y);
 
 
-                    default: return new decimal(0);
+                    default: return 0;
                 }
             else
             {
-                return new decimal(0);
+                return 0;
             }
         }
 

@@ -119,7 +119,7 @@ namespace FarStat.Business
                 foreach (String data in variable)
                 {
                     count++;
-                    if (Convert.ToString(data) == "." || Convert.ToString(data) == "")
+                    if (data == "." || data == "")
                     {
                         MissingCount = MissingCount + 1;
                         continue;
@@ -127,11 +127,10 @@ namespace FarStat.Business
 
                     if (DataList.Count == 0)
                     {
-                        String tmp = Convert.ToString(data);
-                        if (tmp != "")
+                        if (data != "")
                         {
-                            DataName.Add(tmp);
-                            DataList.Add(Convert.ToDouble(tmp));
+                            DataName.Add(data);
+                            DataList.Add(Convert.ToDouble(data));
                             DataCount.Add(1);
                         }
                     }
@@ -139,10 +138,9 @@ namespace FarStat.Business
                     {
                         for (int i = 0; i < DataList.Count; i++)
                         {
-                            String tmp = Convert.ToString(data);
 
                             //如果數值符合
-                            if (DataList[i] == Convert.ToDouble(tmp))
+                            if (DataList[i] == Convert.ToDouble(data))
                             {
                                 //讓count +1 計算
                                 DataCount[i] = DataCount[i] + 1;
@@ -155,8 +153,8 @@ namespace FarStat.Business
                                 if (i == DataList.Count - 1)
                                 {
                                     //新建一筆資料
-                                    DataName.Add(tmp);
-                                    DataList.Add(Convert.ToDouble(tmp));
+                                    DataName.Add(data);
+                                    DataList.Add(Convert.ToDouble(data));
                                     DataCount.Add(1);
                                     //跳出迴圈
                                     break;

@@ -86,8 +86,8 @@ namespace FarStat.Business
                 {
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
-                        cumulativeCount += Convert.ToDouble(temp.Count());
-                        double cumulativeShare = ((cumulativeCount) / count);
+                        cumulativeCount += temp.Count();
+                        double cumulativeShare = cumulativeCount / count;
                         cumulativeShares.Add(cumulativeShare);
                     }
                 }
@@ -110,8 +110,8 @@ namespace FarStat.Business
                     if (temp != null & temp.Key.Trim().Equals("") == false)
                     {
                         // the share of the values below this one
-                        double cumulativeShare = ((cumulativeCount) / count);
-                        cumulativeCount += Convert.ToDouble(temp.Count());
+                        double cumulativeShare = cumulativeCount / count;
+                        cumulativeCount += temp.Count();
                         cumulativeShares.Add(cumulativeShare);
                     }
                 }

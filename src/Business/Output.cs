@@ -80,7 +80,7 @@ namespace FarStat.Business
                 var totalCount = 0;
                 foreach (var item in Data)
                 {
-                    if (Convert.ToString(item) != "" && Convert.ToString(item) != null)
+                    if (item != "" && item != null)
                         totalCount++;
                 }
                 var aMean = new ArithMean();
@@ -199,7 +199,7 @@ namespace FarStat.Business
                 var totalCount = 0;
                 foreach (var item in Data)
                 {
-                    if (Convert.ToString(item) != "" && Convert.ToString(item) != null)
+                    if (item != "" && item != null)
                         totalCount++;
                 }
                 var aMean = new ArithMean();

@@ -18,14 +18,12 @@ namespace FarStat.Business
             double powerOfDataList;
             double sumPowerDataList = 0.0;
             double rowSize = 0;
-            string tempValue;
 
             foreach (var Data in DataList)
             {
-                if (Convert.ToString(Data) != "." && Convert.ToString(Data) != "")
+                if (Data != "." && Data != "")
                 {
-                    tempValue = Convert.ToString(Data);
-                    powerOfDataList = Convert.ToDouble(tempValue);
+                    powerOfDataList = Convert.ToDouble(Data);
                     sumPowerDataList += Math.Pow(powerOfDataList - mean, 2);
                     rowSize++;
                 }
@@ -40,14 +38,12 @@ namespace FarStat.Business
             double powerOfDataList;
             double sumPowerDataList = 0.0;
             double rowSize = 0;
-            string tempValue;
 
             foreach (var Data in DataList)
             {
-                if (Convert.ToString(Data) != "." && Convert.ToString(Data) != "")
+                if (Data != "." && Data != "")
                 {
-                    tempValue = Convert.ToString(Data);
-                    powerOfDataList = Convert.ToDouble(tempValue);
+                    powerOfDataList = Convert.ToDouble(Data);
                     sumPowerDataList += Math.Pow(powerOfDataList - mean, 2);
                     rowSize++;
                 }

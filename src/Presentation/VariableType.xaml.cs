@@ -71,7 +71,7 @@ namespace FarStat.Presentation
         {
             if (this.choType.SelectedIndex != -1)
             {
-                typeObject sObj = ((typeObject)(this.choType.SelectedItem));
+                typeObject sObj = (typeObject)this.choType.SelectedItem;
                 SelectedValue = sObj.tName;
                 Close();            
             }
