@@ -414,15 +414,15 @@ namespace FarStat
         public static string GenDefaultCaption(int a)
         {
 
-            if (a <= 26)
+            if (a <= Alphabets.Length)
             {
                 return Alphabets[a - 1].ToString();
             }
-            int x = a % 26;
-            int y = a / 26;
+            int x = a % Alphabets.Length;
+            int y = a / Alphabets.Length;
             if (x == 0)
             {
-                x = 26;
+                x = Alphabets.Length;
                 y--;
             }
 
