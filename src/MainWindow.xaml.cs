@@ -46,13 +46,13 @@ namespace FarStat
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                var ss = Path.GetExtension(saveFileDialog.FileName);
-                if (ss.ToLower() ==".sav")
+                var extension = Path.GetExtension(saveFileDialog.FileName);
+                if (extension.ToLower() ==".sav")
                 {
                     var path = Path.GetDirectoryName(saveFileDialog.FileName + "\\" + saveFileDialog.SafeFileName);
                     WriteToSpss(AccessToData.GetDataView(),AccessToData.GetVariableSView(),path);
                 }
-                if (ss.ToLower() == ".xlsx")
+                if (extension.ToLower() == ".xlsx")
                 {
                     DataTable dataTable = GetDataTable();
                     if (dataTable != null)
@@ -62,12 +62,12 @@ namespace FarStat
                             if (dataTable.Rows.Count > 0)
                             {
                                 Convertor Convertor = new Convertor();
-                                Convertor.ConvertToXlsx(Path.GetDirectoryName(saveFileDialog.FileName), saveFileDialog.SafeFileName.Replace(ss, ""), dataTable);
+                                Convertor.ConvertToXlsx(Path.GetDirectoryName(saveFileDialog.FileName), saveFileDialog.SafeFileName.Replace(extension, ""), dataTable);
                             }
                         }
                     }
                 }
-                if (ss.ToLower() == ".dbf")
+                if (extension.ToLower() == ".dbf")
                 {
                     DataTable dataTable = GetDataTable();
                     if (dataTable != null)
@@ -77,7 +77,7 @@ namespace FarStat
                             if (dataTable.Rows.Count > 0)
                             {
                                 Convertor Convertor = new Convertor();
-                                Convertor.SaveDataTableAsDbfFile(Path.GetDirectoryName(saveFileDialog.FileName), saveFileDialog.SafeFileName.Replace(ss, ""), dataTable);
+                                Convertor.SaveDataTableAsDbfFile(Path.GetDirectoryName(saveFileDialog.FileName), saveFileDialog.SafeFileName.Replace(extension, ""), dataTable);
                             }
                         }
                     }
@@ -120,9 +120,9 @@ namespace FarStat
                     {
                         using (FileStream)
                         {
-                            var ss = Path.GetExtension(openFileDialog.FileName);
+                            var extension = Path.GetExtension(openFileDialog.FileName);
                             var openfilename = Path.GetFileName(openFileDialog.FileName);
-                            if (ss.ToLower() == ".sav")
+                            if (extension.ToLower() == ".sav")
                             {
                                 
                                 if (!CleanSheet()) return;
@@ -131,7 +131,7 @@ namespace FarStat
                                 LoadVariables(SPSSFile);
                                 LoadData(SPSSFile);
                             }
-                            else if(ss.ToLower() ==".xlsx")
+                            else if(extension.ToLower() ==".xlsx")
                             {
                                 // Create a FileStream object to load the document.            
 
@@ -142,11 +142,11 @@ namespace FarStat
                                 }
 
                             }
-                            else if(ss.ToLower()==".dbf")
+                            else if(extension.ToLower()==".dbf")
                             {
                                 if (!CleanSheet()) return;
                                 Convertor convertor = new Convertor();
-                                DataTable dt =convertor.LoadDbfFileIntoDataTable(Path.GetDirectoryName(openFileDialog.FileName), openFileDialog.SafeFileName.Replace(ss,""));
+                                DataTable dt =convertor.LoadDbfFileIntoDataTable(Path.GetDirectoryName(openFileDialog.FileName), openFileDialog.SafeFileName.Replace(extension,""));
                                 LoadData(dt);
                             }
                             this.Title = "FarStat-" + openFileDialog.SafeFileName.ToString().Split('.')[0];

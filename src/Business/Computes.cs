@@ -233,23 +233,23 @@ namespace FarStat.Business
             return firstNumbers;
         }
 
-        private List<object> diversList(List<object> list)
+        private List<object> reverseList(List<object> list)
         {
 
-            List<object> diversList = new List<object>();
+            List<object> reversed = new List<object>();
             for (int i = list.Count - 1; i >= 0; i--)
             {
-                diversList.Add(list[i]);
+                reversed.Add(list[i]);
             }
 
-            return diversList;
+            return reversed;
         }
         private List<object> negativeNumber(List<object> popItems)//{-17.84576488981357-292674719959.06=-292674719976.905 }
         {
             string prev = "";
             bool isNegative = false;
             List<object> tempList = new List<object>();
-            popItems = diversList(popItems);
+            popItems = reverseList(popItems);
             for (int i = 0; i < popItems.Count; i++)
             {
                 if (isOperator(popItems[i].ToString()))
@@ -334,7 +334,7 @@ namespace FarStat.Business
                     prev = "";
                 }
             }
-            tempList = diversList(tempList);
+            tempList = reverseList(tempList);
             return tempList;
         }
 

@@ -42,7 +42,7 @@ namespace FarStat.Business
         }
 
         //設定索引值
-        public void Getindex(List<int> index)
+        public void SetIndex(List<int> index)
         {
             if (OpIndex != null)
             {
@@ -55,7 +55,7 @@ namespace FarStat.Business
             }
         }
         //設定百分比
-        public void GetPercent(List<string> Percent)
+        public void SetPercent(List<string> Percent)
         {
             if (Percentage != null)
             {

@@ -13,8 +13,8 @@ namespace FarStat.Presentation
     {
         ObservableCollection<VariableView> oCollection = new ObservableCollection<VariableView>();
 
-        List<string> bq;
-        public List<string> statistics { get { return bq; } set { bq = value; } }
+        List<string> selectedStatistics;
+        public List<string> statistics { get { return selectedStatistics; } set { selectedStatistics = value; } }
         public CrosstabWindow()
         {
             this.InitializeComponent();
