@@ -136,9 +136,7 @@ namespace FarStat.Presentation
 
         public static string getCompleteHTML(string internalHTML = "", string _style = "", string script = "")
         {
-            string res = string.Empty;
-
-            res = begin_HTML(_style, script);
+            string res = begin_HTML(_style, script);
             
             res += internalHTML;
 
@@ -326,7 +324,7 @@ namespace FarStat.Presentation
                            "</td>";
 
                 htmlMsg += "<td>" + (int)negList[i][0] + "<br/>" + (int)posList[i][0] + "<br/>" +
-                           (int)tieN[i] + "<br/>" + sum + "</td>";
+                           tieN[i] + "<br/>" + sum + "</td>";
                 htmlMsg += "<td>" + Math.Round(negList[i][1],3).ToString().Replace(".","/") + "<br/>" +
                            Math.Round(posList[i][1],3).ToString().Replace(".","/") +
                            "<br/>&nbsp  <br/>&nbsp  </td>";
