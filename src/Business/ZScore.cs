@@ -67,9 +67,7 @@ namespace FarStat.Business
             }
             else
             {
-                if (zValue >= 9.0)
-                    return 0.5;
-                if (zValue <= -9)
+                if (v >= 9.0)
                     return 0.5;
 
                 double c = 1.0 / (1.0 + (0.2316419 * v));
