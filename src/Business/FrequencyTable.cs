@@ -127,12 +127,9 @@ namespace FarStat.Business
 
                     if (DataList.Count == 0)
                     {
-                        if (data != "")
-                        {
-                            DataName.Add(data);
-                            DataList.Add(Convert.ToDouble(data));
-                            DataCount.Add(1);
-                        }
+                        DataName.Add(data);
+                        DataList.Add(Convert.ToDouble(data));
+                        DataCount.Add(1);
                     }
                     else
                     {
